@@ -1,0 +1,14 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+public class LaunchManager : MonoBehaviour {
+	// Use this for initialization
+	void Start () {
+        Debug.Log("LaunchManager:"+transform.name);
+		ModuleManager.Instance.EnterModule("dailycare1.0_studio", false);
+        ScheduleManager.Schedule(() =>
+        {
+            SceneManager.LoadScene("Home");
+        },(float)5);
+    }
+    
+}

@@ -1,0 +1,25 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public class Story4 : StoryBase
+{
+	void Update ()
+    {
+		
+	}
+
+    protected override void PlayStory()
+    {
+        // Uses the clip's own length to time the end callback.
+        AudioClip clip1 = Resources.Load<AudioClip>(AudioPathManager.Instance.GetVoiceOverPath(""));
+        float time1 = clip1.length;
+        AudioManager.Instance.PlaySoundEffect(clip1);
+
+        ScheduleManager.Schedule(() =>
+        {
+            if (onStoryEnd != null)
+                onStoryEnd(transform);
+
+        }, time1);
+    }
+}
