@@ -188,7 +188,7 @@ public class BasePopUp : MonoBehaviour
                             }
                             // Wrap and filter mode are set before Sprite.Create so the created
                             // sprite uses the configured texture.
-                            texture.wrapMode = (asset.warpMode == BasePageManager.AssetWarpMode.Repeat) ? TextureWrapMode.Repeat : TextureWrapMode.Clamp;
+                            texture.wrapMode = (asset.warpMode == BasePageManager.Wrap.Repeat) ? TextureWrapMode.Repeat : TextureWrapMode.Clamp;
                             texture.filterMode = FilterMode.Bilinear;
                             // The texture is cached for Sprite entries too, so OnDestroy frees
                             // both the sprite and its texture.

@@ -107,7 +107,7 @@ public class BaseView : MonoBehaviour {
                         }
                         // The texture is read from the request on every access, so settings are
                         // applied to this one local copy before it is stored.
-                        tex.wrapMode = asset.warpMode == BasePageManager.WarpMode.Clamp ? TextureWrapMode.Clamp : TextureWrapMode.Repeat;
+                        tex.wrapMode = asset.warpMode == BasePageManager.Wrap.Clamp ? TextureWrapMode.Clamp : TextureWrapMode.Repeat;
                         tex.filterMode = FilterMode.Bilinear;
                         loadedTexture2D[asset.path] = tex;
                         break;
@@ -119,7 +119,7 @@ public class BaseView : MonoBehaviour {
                         } else {
                             texture = www.textureNonReadable;
                         }
-                        texture.wrapMode = asset.warpMode == BasePageManager.WarpMode.Clamp ? TextureWrapMode.Clamp : TextureWrapMode.Repeat;
+                        texture.wrapMode = asset.warpMode == BasePageManager.Wrap.Clamp ? TextureWrapMode.Clamp : TextureWrapMode.Repeat;
                         texture.filterMode = FilterMode.Bilinear;
                         // The backing texture is stored under the same path as the sprite, so
                         // OnDestroy can free both.

@@ -678,8 +678,8 @@ public class MakeupPlayer : Player
     /// </summary>
     void ChangePaintTexture(RenderTexturePainter painter, string urlPath, System.Action cb = null)
     {
-        ResManager.Instance.LoadAsset(new ResManager.Asset(urlPath, ResManager.AssetType.Texture,
-            ResManager.AssetPath.StreamingAssets), (ResManager.Asset t) =>
+        ResManager.Instance.LoadAsset(new ResManager.Asset(urlPath, ResManager.AssetType.eTexture,
+            ResManager.AssetPath.eStreamingAssets), (ResManager.Asset t) =>
         {
             // A failed load leaves the previous texture in place.
             if (t != null)
