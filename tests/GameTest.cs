@@ -18,4 +18,23 @@ public abstract class GameTest
         Host.Reset();
         PlayerPrefs.DeleteAll();
     }
+
+    /// <summary>The scene's orthographic main camera at (0, 0, -10).</summary>
+    protected static Camera MakeMainCamera()
+    {
+        GameObject go = new GameObject("Main Camera");
+        go.tag = "MainCamera";
+        go.transform.position = new Vector3(0, 0, -10);
+        return go.AddComponent<Camera>();
+    }
+
+    /// <summary>A player's tap at a screen position: press for one frame, then release.</summary>
+    protected static void Tap(Vector3 screenPos)
+    {
+        Host.mousePosition = screenPos;
+        Host.SetMouseButton(0, true);
+        Host.Step();
+        Host.SetMouseButton(0, false);
+        Host.Step();
+    }
 }
