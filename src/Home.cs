@@ -20,12 +20,15 @@ public class Home : BaseLayer {
     void Awake()
     {
         //load dialog data
-        new GameObject().AddComponent<DialogTextData>();
-        new GameObject().AddComponent<PayMonoBehaviour>();
+        if (DialogTextData.Instance == null)
+            new GameObject().AddComponent<DialogTextData>();
+        if (GameObject.Find("PayMonoBehaviour") == null)
+            new GameObject().AddComponent<PayMonoBehaviour>();
     }
 	protected override void Start() 
 	{
 		TALDALIA.MyGlobalManager.Instance.SendEnterGame();
+		GameData.instance.soundOn = PlayerPrefs.GetInt ("SoundOn", 1) == 1;
 		if (GameData.instance.soundOn)
 			toggleObj.GetComponent<Toggle> ().isOn = false;
 		else
