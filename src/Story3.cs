@@ -129,7 +129,7 @@ public class Story3 : StoryBase
         newsPapper.SetActive(true);
         // The sequence is spin-in (1 s), hold one more second, then narration. After narration
         // plus the spin-out, minus 0.5 s overlap, comes the final conversation.
-        Sequence seq = DOTween.Sequence();
+        Sequence seq = DOTween.Sequence().SetId(this);
         seq.AppendCallback(delegate ()
         {
             AudioManager.Instance.PlaySoundEffect(AudioPathManager.Instance.GetSoundPath("ads show up"));
@@ -178,8 +178,8 @@ public class Story3 : StoryBase
     }
 
     /// <summary>
-    /// Unlike the others, this does not call base.Stop. It resets the camera to y 0 and cancels
-    /// every scheduled callback, including ones set up by other objects.
+    /// Unlike the others, this does not call base.Stop. It resets the camera to y 0, kills the
+    /// newspaper sequence and cancels every scheduled callback, including ones set up by other objects.
     /// </summary>
     public override void Stop()
     {
@@ -194,6 +194,7 @@ public class Story3 : StoryBase
         Camera.main.transform.DOKill();
         Camera.main.transform.position = new Vector3(0, 0, newsCaPos.z);
         
+        DOTween.Kill(this);
         ScheduleManager.UnScheduleAll();
     }
 }
