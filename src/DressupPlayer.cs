@@ -60,7 +60,7 @@ public class DressupPlayer : Player
         ScheduleManager.Schedule(() =>
         {
             // Coat pieces exist only when needAddCloth is set; otherwise cloth and the four arm
-            // pieces stay null, so SetObjectsLayer checks them while ChangeCoat does not.
+            // pieces stay null, so SetObjectsLayer checks them and Dress skips a coat choice.
             if (needAddCloth)
             {
                 AddCloth();
@@ -319,9 +319,7 @@ public class DressupPlayer : Player
         //小戒指
         halfRightRing = (GameObject)GameObject.Instantiate(halfRingPrefab);
         halfRightRing.transform.parent = faceHalf;
-        // This ring goes deltaZ behind its slot while the other three go half a deltaZ in front,
-        // so it draws at a different depth than its pair.
-        halfRightRing.transform.localPosition = new Vector3(-1.023f, -0.89f, faceHalf.transform.localPosition.z + deltaZ);
+        halfRightRing.transform.localPosition = new Vector3(-1.023f, -0.89f, faceHalf.transform.localPosition.z - deltaZ / 2);
         halfRightRing.transform.localScale = Vector3.one;
         halfRightRing.transform.localRotation = Quaternion.Euler(new Vector3(0f, 0f, 0f));
         halfRightRing.GetComponent<SpriteRenderer>().sortingOrder = sortOrder;
@@ -372,7 +370,7 @@ public class DressupPlayer : Player
                 }
                 break;
             case StaticDBManager.WEAR_PARTS_TYPE.coat:
-                ChangeCoat(pItemIndex);
+                if (cloth != null) ChangeCoat(pItemIndex);
                 break;
             case StaticDBManager.WEAR_PARTS_TYPE.shoes:
                 if (pItemIndex != 0)
@@ -587,10 +585,11 @@ public class DressupPlayer : Player
             {
                 k = 2;
             }
-            // Each pass registers a feedback callback on the left shoe, giving three sparkles per
-            // change, all placed at slot shoes_l_1.
+            // Only the first pass's left shoe runs the feedback, so one change fires the sparkle
+            // once, placed at slot shoes_l_1.
             ChangeClothByFrame(path, armature, "shoes_l_" + k, () =>
             {
+                if (j > 1) return;
                 var container = armature.transform.Find("slots/shoes_l_1");
                 OnChangeEnd(container);
             });
