@@ -80,6 +80,7 @@ public class Ball : MonoBehaviour {
         }
         ScheduleManager.Schedule(delegate()
         {
+            UnityEngine.Object.Destroy(gameObject);
         }, 3, false, 1);
         if (line != null) {
             line.SetActive(false);

@@ -311,11 +311,10 @@ public class Trainning : BaseLayer {
 		AudioManager.Instance.PlaySoundEffect (AudioPathManager.Instance.GetSoundPath ("Star.mp3", true), 1f, 0f, true);
 		step = 2;
 		continueSucced ++;
-		// Every 5 hits in a row move to the next stage: the increment, modulo 3 and increment
-		// cycle mainStep through 1, 2, 3 and back to 1.
+		// Every 5 hits in a row move to the next stage: the modulo 3 and increment cycle
+		// mainStep through 1, 2, 3 and back to 1.
 		if (continueSucced >= 5) {
 			continueSucced = 0;
-			mainStep ++;
 			mainStep %= 3;
 			mainStep ++;
 		}
