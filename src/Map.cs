@@ -195,7 +195,7 @@ public class Map : Performance {
         // one second later, just before the Match scene loads.
         UIManager.instance.LockScreen(1f);
         PlayOKParticles (go.transform,Vector3.zero);
-        AudioManager.Instance.PlaySoundEffect (AudioPathManager.Instance.GetSoundPath ("shiny.mp3", true), 0.0f, 0, true);
+        AudioManager.Instance.PlaySoundEffect (AudioPathManager.Instance.GetSoundPath ("shiny.mp3", true), 1f, 0, true);
         UIManager.instance.LockScreen (-1f);
         ScheduleManager.Schedule (() => {
             UIManager.instance.UnlockScreen ();
@@ -427,8 +427,9 @@ public class Map : Performance {
                 imgPixels[i] = new Color(1, 1, 1, 1);
         }
 
-        // SetPixels is not followed by Apply, so the change is not uploaded to the GPU here.
+        // Applied so that the whitened pixels are uploaded and shown.
         showTex.SetPixels(imgPixels);
+        showTex.Apply();
 
         Vector3 pos = Camera.main.WorldToScreenPoint(rolePos.position);
         // The square side scales with screen height: 160 at 800 pixels, 240 at 1200.

@@ -197,6 +197,7 @@ public class VideoShowSAnimation : MonoBehaviour
         Directory.Delete(SAVEMOVIE1PATH,true);
         Directory.CreateDirectory(SAVEMOVIE1PATH);
         PlayerPrefs.SetInt("Video0", 0);
+        m_video1Count = 0;
         playBtn1.gameObject.SetActive(false);
         deleteBtn1.gameObject.SetActive(false);
         mCurFrame = 0;
@@ -210,6 +211,7 @@ public class VideoShowSAnimation : MonoBehaviour
         Directory.Delete(SAVEMOVIE2PATH, true);
         Directory.CreateDirectory(SAVEMOVIE2PATH);
         PlayerPrefs.SetInt("Video1", 0);
+        m_video2Count = 0;
         playBtn2.gameObject.SetActive(false);
         deleteBtn2.gameObject.SetActive(false);
         mCurFrame = 0;
