@@ -93,7 +93,7 @@ public class CountryController : MonoBehaviour
             this.enabled = true;
             GameManager.Instance.canDrag = false;
         });
-        // Callbacks are stored but never invoked in this class.
+        // Called once the panel has closed (OnClickClose).
         this.OnCallBack += callBack;
     }
 
@@ -111,6 +111,8 @@ public class CountryController : MonoBehaviour
             // Destroy runs after the fade, about 0.6s, which outlasts the 0.5s scale-down.
             this.maskImg.DOFade(0, 0.3f).SetDelay(0.3f).OnComplete(() =>
             {
+                if (this.OnCallBack != null)
+                    this.OnCallBack(true);
                 Destroy(this.gameObject);
                 GameManager.Instance.canDrag = true;
             });

@@ -41,6 +41,8 @@ public class NameController : MonoBehaviour
             this.container.DOScale(0, 0.5f).SetEase(Ease.InBack);
             this.maskImg.DOFade(0, 0.3f).SetDelay(0.3f).OnComplete(() =>
             {
+                if (this.OnCallBack != null)
+                    this.OnCallBack(true);
                 Destroy(this.gameObject);
                 GameManager.Instance.canDrag = true;
             });

@@ -139,6 +139,8 @@ public class RoleInfoController : MonoBehaviour
             this.maskImg.DOFade(0, 0.3f).SetDelay(0.3f).OnComplete(() =>
             {
                 Messenger.DispatchEvent("MAP_WINDOW_CLOSE");
+                if (this.OnCallBack != null)
+                    this.OnCallBack(true);
                 Destroy(this.gameObject);
                 GameManager.Instance.canDrag = true;
             });

@@ -116,6 +116,8 @@ public class RoleJfController : MonoBehaviour {
             {
                 // LV_FINISH fires after the fade, just before the dialog is destroyed.
                 Messenger.DispatchEvent("LV_FINISH");
+                if (OnCallBack != null)
+                    OnCallBack(true);
                 Destroy(gameObject);
             });
         }

@@ -101,6 +101,8 @@ public class VideoShowController : MonoBehaviour
             container.DOScale(0, 0.5f).SetEase(Ease.InBack);
             maskImg.DOFade(0, 0.3f).SetDelay(0.3f).OnComplete(delegate {
                 Messenger.DispatchEvent("MAP_WINDOW_CLOSE");
+                if (OnCallBack != null)
+                    OnCallBack(true);
                 // Destroy takes effect at frame end, so the line after it still runs.
                 Destroy(gameObject);
                 GameManager.Instance.canDrag = true;
