@@ -183,6 +183,8 @@ public class MapTests : GameTest, IDisposable
     public void LevelButtonsLockBlinkAndLoadTheirScene(string scene)
     {
         OpenMap();
+        GameData.instance.ResetMakeup();
+        GameData.instance.ResetDressup();
         GameData.instance.SetMakeup("lip", 2);
         GameData.instance.SetDressup("body", 3);
         Image frame = Add<Image>("frame", map.transform);
