@@ -102,11 +102,6 @@ public class Graffiti :  BaseLayer {
 		InteractionUtile.instance.DisableDragAndCollider (towel);
 		AddDragActions (cleaner);
 		InteractionUtile.instance.DisableDragAndCollider (cleaner);
-		// Trash receives drag handlers twice, once in the earlier loop as well, so each handler is
-		// subscribed twice.
-		for (int i = 0; i < trash.Length; i++) {
-			AddDragActions (trash [i]);
-		}
 
         // The spray canvas is initialised after a 0.1 s delay.
         ScheduleManager.Schedule(() => { aerosolPainter.Init(); }, 0.1f, false, 1.0f);
@@ -1041,8 +1036,7 @@ public class Graffiti :  BaseLayer {
 	{
 		int index = int.Parse(clickedItem.name);
 		int clickIndex = index;
-		// Visibility is tested against the main scrollRect, not subScrollRect, even for sub-items.
-		if (FullVisibleV(clickedItem.transform, scrollRect) && IapManagerBase.instance.CheckRights (GameData.instance.subItemType, clickIndex)) 
+		if (FullVisibleV(clickedItem.transform, subScrollRect) && IapManagerBase.instance.CheckRights (GameData.instance.subItemType, clickIndex)) 
 		{
 			// Sub-item names start at "0", so subItemIndex is index - 1 and Decorate receives
 			// index again (0 for the first tint), matching ChangeGraffitiColor's 0-based table.
@@ -1202,7 +1196,7 @@ public class Graffiti :  BaseLayer {
 
     /// <summary>
     /// index is the aerosol item number, 2..13 when called from Decorate (item 1 is reset), so
-    /// color[index - 1] uses entries 1..12 and color[0] is never picked from this path.
+    /// color[index - 2] uses entries 0..11.
     /// </summary>
     void UseAerosol(int index)
     {
@@ -1228,7 +1222,7 @@ public class Graffiti :  BaseLayer {
             aerosolPenPos = aerosolPen.transform.position;
             // The pen colour and usingAerosol are set only after the pen has slid in, so spraying
             // cannot start while the pen is still moving.
-            aerosolPainter.penColor = color[index - 1];
+            aerosolPainter.penColor = color[index - 2];
             usingAerosol = true;
         });
     }

@@ -24,7 +24,7 @@ public class GraffitiShow : MonoBehaviour
 
 	IEnumerator ShowAerosol()
 	{
-		using( WWW www = new WWW(GameData.instance.aerosolPath) )
+		using( WWW www = new WWW("file://" + GameData.instance.aerosolPath) )
 		{
 			yield return www;
 
