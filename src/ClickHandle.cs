@@ -148,6 +148,7 @@ public abstract class ClickHandle : MonoBehaviour {
             if (OnClick != null && clicked)
             {
                 clicked = false;
+                OnClick(gameObject);
             }
         }
     }

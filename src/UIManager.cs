@@ -94,8 +94,8 @@ public class UIManager : MonoBehaviour {
 			MiniStoreUI store = obj.GetComponent<MiniStoreUI>();
 			if (store == null) {
 				store = obj.AddComponent<MiniStoreUI>();
-				store.clickHandle = handle;
 			}
+			store.clickHandle = handle;
 			if (isDeco) {
 				store.ShowDecoBtn();
 			}

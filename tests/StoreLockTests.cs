@@ -1,0 +1,360 @@
+using System;
+using System.Collections.Generic;
+using Plugin_Ext;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>Item and scene locks, the mini and main stores, and purchases the billing reports.</summary>
+public class StoreLockTests : GameTest
+{
+    public StoreLockTests()
+    {
+        GameData.enableLock = true;
+        StoreUI.showing = false;
+        DragAndScale.usefull = true;
+        PluginManager.netAvailable = false;
+        AndroidJavaObject.calls.Clear();
+    }
+
+    /// <summary>A scene's level controller whose start the test can read.</summary>
+    class SceneLayer : BaseLayer
+    {
+        public bool Started { get { return gameUnlocked && gameStarted; } }
+    }
+
+    static Transform Canvas(string name)
+    {
+        return new GameObject(name, typeof(RectTransform)).transform;
+    }
+
+    static void Press(Component c, string path = null)
+    {
+        Transform t = path == null ? c.transform : c.transform.Find(path);
+        t.GetComponent<Button>().OnPointerClick(new PointerEventData(null));
+    }
+
+    static bool Locked(Component item)
+    {
+        return item.transform.Find("[LOCK]") != null;
+    }
+
+    static bool Buying(string id)
+    {
+        return AndroidJavaObject.calls.Contains("com.pay.Paymanager.gameBuy(" + id + ")");
+    }
+
+    /// <summary>A list item as the scenes make it: the handle, its pop canvas and tap, then InitLock.</summary>
+    static T Item<T>(ItemType type, int idx, bool deco, Transform pop, List<GameObject> applied) where T : ClickHandle
+    {
+        GameObject go = new GameObject(type + "_" + idx, typeof(RectTransform));
+        if (typeof(T) == typeof(ScrollRectItemClickHandle)) go.AddComponent<Toggle>(); else go.AddComponent<Button>();
+        T handle = go.AddComponent<T>();
+        handle.popCanvas = pop;
+        handle.OnClick = applied.Add;
+        handle.InitLock(type, idx, deco);
+        return handle;
+    }
+
+    [Fact]
+    public void OddItemsAreLockedADecorationUnlocksForADayOnARewardAndOthersOpenTheMiniStore()
+    {
+        Transform shop = Canvas("ShopCanvas");
+        List<GameObject> applied = new List<GameObject>();
+        ButtonClickHandle free = Item<ButtonClickHandle>(ItemType.eGraffiti, 0, true, shop, applied);
+        ButtonClickHandle deco = Item<ButtonClickHandle>(ItemType.eGraffiti, 1, true, shop, applied);
+        ScrollRectItemClickHandle brow = Item<ScrollRectItemClickHandle>(ItemType.eMakeupBrow, 1, false, shop, applied);
+        Host.Step();
+        Assert.False(Locked(free));
+        Assert.True(Locked(deco));
+        Assert.True(Locked(brow));
+
+        Press(free);
+        Press(deco);
+        Assert.Equal(new[] { free.gameObject }, applied);
+        Assert.True(Locked(deco));
+        Assert.False(PlayerPrefs.HasKey("eGraffiti_2"));
+
+        PluginManager.Instance.rewardAdReady = true;
+        Host.Run(1.1f);
+        Press(deco);
+        Assert.True(Locked(deco));
+        PluginManager.Instance.FinishAd(true);
+        Host.Step();
+        Assert.False(Locked(deco));
+        long age = DateTime.Now.Ticks - long.Parse(PlayerPrefs.GetString("eGraffiti_2"));
+        Assert.InRange(age, 0, TimeSpan.TicksPerMinute);
+        Press(deco);
+        Assert.Equal(deco.gameObject, applied[1]);
+        Assert.Null(shop.GetComponentInChildren<MiniStoreUI>());
+
+        brow.GetComponent<Toggle>().OnPointerClick(new PointerEventData(null));
+        Host.Step();
+        Assert.NotNull(shop.GetComponentInChildren<MiniStoreUI>());
+        Assert.True(Locked(brow));
+
+        GameData.enableLock = false;
+        Assert.True(IapManagerBase.instance.CheckRights(ItemType.eMakeupBrow, 1));
+        Assert.False(Item<ButtonClickHandle>(ItemType.eStageBack, 3, true, shop, applied).InitLock(ItemType.eStageBack, 3));
+        GameData.enableLock = true;
+        Assert.Empty(Debug.errors);
+    }
+
+    [Fact]
+    public void AVideoUnlockHoldsOnTheNextLaunchUntilADayHasPassed()
+    {
+        Transform stage = Canvas("ShopCanvas");
+        ButtonClickHandle item = Item<ButtonClickHandle>(ItemType.eStageLight, 5, true, stage, new List<GameObject>());
+        Host.Step();
+        PluginManager.Instance.rewardAdReady = true;
+        Press(item);
+        PluginManager.Instance.FinishAd(true);
+        long saved = long.Parse(PlayerPrefs.GetString("eStageLight_6"));
+
+        // the next launch builds the goods again from the saved times
+        UnityEngine.Object.DestroyImmediate(IapManagerBase.instance.gameObject);
+        Assert.True(IapManagerBase.instance.CheckRights(ItemType.eStageLight, 5));
+        Assert.False(IapManagerBase.instance.CheckRights(ItemType.eStageLight, 7));
+
+        PlayerPrefs.SetString("eStageLight_6", (saved - TimeSpan.FromHours(25).Ticks).ToString());
+        UnityEngine.Object.DestroyImmediate(IapManagerBase.instance.gameObject);
+        Assert.False(IapManagerBase.instance.CheckRights(ItemType.eStageLight, 5));
+    }
+
+    [Fact]
+    public void TouchAndColliderHandlesOpenTheMiniStoreOnALockedPressEvenForDecorations()
+    {
+        MakeMainCamera();
+        Transform pop = Canvas("PopCanvas");
+        List<GameObject> downs = new List<GameObject>();
+        GameObject go = new GameObject("sprite");
+        go.AddComponent<BoxCollider2D>().size = new Vector2(2, 2);
+        go.AddComponent<SpriteTouch>();
+        SpriteTouchClickHandle touch = go.AddComponent<SpriteTouchClickHandle>();
+        touch.popCanvas = pop;
+        touch.onTouchDown = downs.Add;
+        touch.InitLock(ItemType.eGraffitiPattern, 1, true);
+        ColliderHandle shovel = Item<ColliderHandle>(ItemType.eGraffitiC, 1, true, pop, downs);
+        Host.Step();
+
+        Tap(new Vector3(384, 568, 0));
+        MiniStoreUI store = pop.GetComponentInChildren<MiniStoreUI>();
+        Assert.NotNull(store);
+        Assert.True(store.transform.Find("Container/BtnBuyDeco").gameObject.activeSelf);
+        Assert.False(store.transform.Find("Container/BtnBuyTools").gameObject.activeSelf);
+        Assert.Empty(downs);
+        Press(store, "Container/BtnClose");
+        Host.Run(0.6f);
+
+        Press(shovel);
+        Host.Step();
+        Assert.NotNull(pop.GetComponentInChildren<MiniStoreUI>());
+        Assert.Empty(downs);
+
+        GameData.enableLock = false;
+        Tap(new Vector3(384, 568, 0));
+        Press(shovel);
+        Assert.Equal(new[] { touch.gameObject, shovel.gameObject }, downs);
+        Assert.Empty(Debug.errors);
+    }
+
+    [Fact]
+    public void ALockedSceneShowsItsLockThenTheMiniStoreAndABoughtPackStartsTheGame()
+    {
+        EventSystem events = new GameObject("EventSystem").AddComponent<EventSystem>();
+        new GameObject().AddComponent<PayMonoBehaviour>();
+        Transform canvasLock = Canvas("CanvasLock");
+        GameObject btnMap = new GameObject("BtnMap");
+        btnMap.SetActive(false);
+        ModuleUI module = new GameObject("ModuleUI").AddComponent<ModuleUI>();
+        module.sceneName = "Graffiti";
+        module.btnMap = btnMap;
+        SceneLayer game = new GameObject("Graffiti").AddComponent<SceneLayer>();
+        module.game = game;
+
+        Host.Run(0.5f);
+        Transform shopLock = canvasLock.GetChild(0);
+        Assert.True(Locked(shopLock));
+        Assert.Equal(1, shopLock.childCount);
+        Assert.True(btnMap.activeSelf);
+        Assert.False(events.enabled);
+        Assert.Null(canvasLock.GetComponentInChildren<MiniStoreUI>());
+        Host.Run(0.6f);
+        Assert.True(events.enabled);
+        MiniStoreUI store = canvasLock.GetComponentInChildren<MiniStoreUI>();
+        Assert.NotNull(store);
+        Assert.False(game.Started);
+
+        AndroidJavaObject.ReportPurchase("IAPID_FOODS");
+        Host.Run(0.6f);
+        Assert.True(game.Started);
+        Assert.False(btnMap.activeSelf);
+        Assert.Equal(0f, shopLock.GetComponent<Image>().color.a);
+        Assert.False(Locked(shopLock));
+        Assert.True(store == null);
+        Host.Run(1f);
+        Assert.False(shopLock.gameObject.activeSelf);
+        Assert.Empty(Debug.errors);
+    }
+
+    [Fact]
+    public void AFreeSceneStartsAtOnceWithoutLockOrStore()
+    {
+        Transform canvasLock = Canvas("CanvasLock");
+        GameObject btnMap = new GameObject("BtnMap");
+        ModuleUI module = new GameObject("ModuleUI").AddComponent<ModuleUI>();
+        module.sceneName = "MakeUp";
+        module.btnMap = btnMap;
+        SceneLayer game = new GameObject("MakeUp").AddComponent<SceneLayer>();
+        module.game = game;
+
+        Host.Step();
+        Assert.True(game.Started);
+        Assert.False(btnMap.activeSelf);
+        Host.Run(1.5f);
+        Assert.Equal(0, canvasLock.childCount);
+        Assert.Null(UnityEngine.Object.FindObjectOfType<MiniStoreUI>());
+        Assert.Null(GameObject.Find("ShopLock(Clone)"));
+        Assert.Empty(Debug.errors);
+    }
+
+    [Fact]
+    public void TheStoresOpenScaledInOnceAskTheBillingAndClose()
+    {
+        Transform shop = Canvas("ShopCanvas");
+        UIManager.ShowMiniStoreUI(shop, null, false);
+        AudioSource[] sources = GameObject.Find("[AudioManager]").GetComponents<AudioSource>();
+        Assert.Contains(sources, s => s.clip.name == "side bar open" && s.isPlaying);
+        Host.Step();
+        UIManager.ShowMiniStoreUI(shop, null, false);
+        Host.Run(1f);
+        MiniStoreUI mini = Assert.Single(shop.GetComponentsInChildren<MiniStoreUI>());
+        Assert.Equal(0.9f, mini.transform.localScale.x, 3);
+        Assert.Contains("in", mini.GetComponent<Animator>().triggers);
+        Assert.False(mini.transform.Find("Container/BtnRestore").gameObject.activeSelf);
+        Assert.False(DragAndScale.usefull);
+
+        Press(mini, "Container/BtnBuyFull");
+        Press(mini, "Container/BtnBuyTools");
+        Press(mini, "Container/BtnBuyDeco");
+        Assert.True(Buying("IAPID_ALL") && Buying("IAPID_FOODS") && Buying("IAPID_ITEMS"));
+        Host.Run(1f);
+        Assert.True(mini != null);
+        Assert.Equal(0, PlayerPrefs.GetInt("IAPID_ALL") + PlayerPrefs.GetInt("IAPID_FOODS") + PlayerPrefs.GetInt("IAPID_ITEMS"));
+
+        Press(mini, "Container/BtnMainShop");
+        Assert.Contains("out", mini.GetComponent<Animator>().triggers);
+        Host.Run(0.6f);
+        Assert.True(mini == null);
+        MainStoreUI main = Assert.Single(shop.GetComponentsInChildren<MainStoreUI>());
+        Assert.False(main.transform.Find("Container/BtnNoADs").gameObject.activeSelf);
+        Assert.True(StoreUI.showing);
+
+        Press(main, "Container/BtnClose");
+        Host.Run(0.6f);
+        Assert.True(main == null);
+        Assert.True(DragAndScale.usefull);
+        Assert.False(StoreUI.showing);
+
+        new GameObject().AddComponent<PayMonoBehaviour>();
+        AndroidJavaObject.ReportPurchase("IAPID_ITEMS");
+        AndroidJavaObject.calls.Clear();
+        UIManager.ShowMainStoreUI(shop);
+        main = shop.GetComponentInChildren<MainStoreUI>();
+        Assert.Equal(Vector3.zero, main.transform.Find("Container").localScale);
+        Host.Run(1f);
+        Assert.Equal(0.9f, main.transform.Find("Container").localScale.x, 3);
+        Press(main, "Container/BtnBuyDeco");
+        Assert.Empty(AndroidJavaObject.calls);
+        Assert.Equal("你已购买该礼包", PluginManager.Instance.internalSDk.toasts[^1]);
+        Assert.Empty(Debug.errors);
+    }
+
+    [Fact]
+    public void AMiniStoreRewardUnlocksTheTappedItemAndReplaysItsTap()
+    {
+        Transform shop = Canvas("ShopCanvas");
+        List<GameObject> applied = new List<GameObject>();
+        ScrollRectItemClickHandle item = Item<ScrollRectItemClickHandle>(ItemType.eMakeupMouth, 3, false, shop, applied);
+        // the MakeUp scene applies a tapped item only with rights, else marks the tap
+        item.OnClick = go =>
+        {
+            if (IapManagerBase.instance.CheckRights(ItemType.eMakeupMouth, 3)) applied.Add(go); else item.clicked = true;
+        };
+        Host.Step();
+        item.GetComponent<Toggle>().OnPointerClick(new PointerEventData(null));
+        Host.Step();
+        MiniStoreUI store = shop.GetComponentInChildren<MiniStoreUI>();
+        Assert.Empty(applied);
+
+        // the store's free button, once shown, plays a rewarded ad
+        store.transform.Find("Container/BtnGetitFree").gameObject.SetActive(true);
+        PluginManager.Instance.rewardAdReady = true;
+        Press(store, "Container/BtnGetitFree");
+        PluginManager.Instance.FinishAd(true);
+        Host.Step();
+        Assert.Empty(Debug.errors);
+        Assert.False(Locked(item));
+        Assert.Equal(new[] { item.gameObject }, applied);
+        Assert.True(store == null);
+        Assert.True(DragAndScale.usefull);
+    }
+
+    [Fact]
+    public void APurchaseTheBillingReportsOpensThatPacksLocksAndClosesTheStore()
+    {
+        new GameObject().AddComponent<PayMonoBehaviour>();
+        Transform shop = Canvas("ShopCanvas");
+        List<GameObject> applied = new List<GameObject>();
+        ButtonClickHandle brow = Item<ButtonClickHandle>(ItemType.eMakeupBrow, 1, false, shop, applied);
+        Host.Step();
+        Press(brow);
+        Host.Run(1f);
+        MiniStoreUI store = shop.GetComponentInChildren<MiniStoreUI>();
+
+        AndroidJavaObject.ReportPayFail("cancelled");
+        Host.Run(1f);
+        Assert.True(Locked(brow) && store != null);
+        Assert.False(PlayerPrefs.HasKey("IAPID_ITEMS"));
+
+        AndroidJavaObject.ReportPurchase("IAPID_ITEMS");
+        Assert.Equal(1, PlayerPrefs.GetInt("IAPID_ITEMS"));
+        Assert.Equal("礼包购买成功", PluginManager.Instance.internalSDk.toasts[^1]);
+        Host.Run(0.6f);
+        Assert.False(Locked(brow));
+        Assert.True(store == null);
+        Assert.True(IapManagerBase.instance.CheckRights(ItemType.eGraffitiAerosol, 9));
+        Assert.False(IapManagerBase.instance.CheckRights(ItemType.eShop, 1));
+        Assert.False(PluginManager.Instance.IsAdRemovedByIAP);
+        Press(brow);
+        Assert.Equal(new[] { brow.gameObject }, applied);
+
+        AndroidJavaObject.ReportPurchase("IAPID_NO_ADS");
+        Assert.True(PluginManager.Instance.IsAdRemovedByIAP);
+        Assert.Empty(Debug.errors);
+    }
+
+    [Fact]
+    public void ARestoreSetsTheRestoredPacksOrSaysNoneWasFound()
+    {
+        Transform shop = Canvas("ShopCanvas");
+        IapManagerBase iap = IapManagerBase.instance;
+        PluginManager.Instance.ReportRestore();
+        Assert.Equal("No purchase record has been found.", PluginManager.Instance.internalSDk.alerts[^1]);
+        Assert.False(iap.CheckRights(ItemType.eShop, 2));
+
+        UIManager.ShowMainStoreUI(shop);
+        Host.Step();
+        PluginManager.Instance.ReportRestore("IAPID_FOODS", "IAPID_NO_ADS");
+        Assert.Equal("Your content has been restored!", PluginManager.Instance.internalSDk.alerts[^1]);
+        Assert.Equal(1, PlayerPrefs.GetInt("IAPID_FOODS"));
+        Assert.True(iap.CheckRights(ItemType.eShop, 2));
+        Assert.False(iap.CheckRights(ItemType.eDressupW, 1));
+        Assert.True(PluginManager.Instance.IsAdRemovedByIAP);
+        Host.Run(0.6f);
+        Assert.Null(shop.GetComponentInChildren<MainStoreUI>());
+        Assert.Empty(Debug.errors);
+    }
+}
