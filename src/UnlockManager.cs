@@ -63,11 +63,10 @@ public class UnlockManager
     public void ResetMapLevel()
     {
         PlayerPrefs.SetInt("UnlockMapLevel", 1);
-        // This saves the current level before it is reset to 1, so the stored CurrentLv keeps the
-        // old value until SaveCurrentlv runs.
+        // The current level is reset to 1 first, so the stored CurrentLv is 1 as well.
+        UnlockManager.currentLv = 1;
         PlayerPrefs.SetInt("CurrentLv", currentLv);
         PlayerPrefs.Save();
-        UnlockManager.currentLv = 1;
     }
 
     /// <summary>
