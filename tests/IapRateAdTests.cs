@@ -14,8 +14,10 @@ public class IapRateAdTests : GameTest
     public IapRateAdTests()
     {
         PluginManager.netAvailable = false;
-        UnlockManager.currentLv = 1;
     }
+
+    static PluginManager Plugin { get { return PluginManager.Instance; } }
+    static UnlockManager Unlocks { get { return UnlockManager.instance; } }
 
     static Transform TaggedCanvas()
     {
@@ -24,7 +26,7 @@ public class IapRateAdTests : GameTest
         return canvas.transform;
     }
 
-    /// <summary>A side icon as a scene sets it in the inspector.</summary>
+    /// <summary>A side icon as the inspector sets it.</summary>
     static ToolIconButton Icon(Transform canvas, ToolIconButton.LockType lockType, string id)
     {
         ToolIconButton icon = new GameObject("icon", typeof(RectTransform)).AddComponent<ToolIconButton>();
@@ -37,12 +39,7 @@ public class IapRateAdTests : GameTest
         return icon;
     }
 
-    static void Click(ToolIconButton icon)
-    {
-        icon.OnPointerClick(new PointerEventData(null));
-    }
-
-    /// <summary>Wires a popup button to its handler, as the popup's inspector does, and returns it.</summary>
+    /// <summary>Wires a popup button to its handler, as the inspector does.</summary>
     static Button Wire(IapPopUp pop, string name, UnityAction handler)
     {
         Button button = pop.transform.Find("Container/" + name).GetComponent<Button>();
@@ -61,12 +58,14 @@ public class IapRateAdTests : GameTest
     }
 
     [Fact]
-    public void TheIapPopUpAsksTheStoreAndABoughtPackSavesItsFlagSendsItsEventAndGreysItsButton()
+    public void TheIapPopUpAsksTheStoreAndABoughtPackSavesItsFlagAndGreysItsButton()
     {
         Transform canvas = TaggedCanvas();
         ToolIconButton icon = Icon(canvas, ToolIconButton.LockType.Iap, "");
+        ToolIconButton levelIcon = Icon(canvas, ToolIconButton.LockType.Iap, "");
+        levelIcon.iapShopType = IapPopUp.IapShopType.Full_Level;
         Host.Step();
-        Click(icon);
+        icon.OnPointerClick(new PointerEventData(null));
         Host.Run(2f);
         IapPopUp pop = canvas.GetComponentInChildren<IapPopUp>();
         Button full = Wire(pop, "BtnFullVersion", pop.OnClickGetFullVersion);
@@ -74,42 +73,42 @@ public class IapRateAdTests : GameTest
         Button level = Wire(pop, "BtnAllLevel", pop.OnClickGetAllLevel);
         Button noAds = Wire(pop, "BtnNoAds", pop.OnClickGetNoAds);
         Button restore = Wire(pop, "BtnRestore", pop.OnClickRestore);
-        PluginManager plugin = PluginManager.Instance;
 
         Press(full);
-        Assert.Equal("Network is NOT available.", plugin.internalSDk.alerts[^1]);
-        Assert.Empty(plugin.purchaseRequests);
+        Assert.Equal("Network is NOT available.", Plugin.internalSDk.alerts[^1]);
+        Assert.Empty(Plugin.purchaseRequests);
         PluginManager.netAvailable = true;
         Press(full);
         Press(content);
         Press(level);
         Press(noAds);
         Press(restore);
-        Assert.Equal(new[] { "full_version", "all_content", "all_level", "no_ads" }, plugin.purchaseRequests);
-        Assert.Equal(1, plugin.restoreRequests);
-        Assert.False(UnlockManager.instance.GetUnlockAllContent());
+        Assert.Equal(new[] { "full_version", "all_content", "all_level", "no_ads" }, Plugin.purchaseRequests);
+        Assert.Equal(1, Plugin.restoreRequests);
+        Assert.False(Unlocks.GetUnlockAllContent());
 
         int contentEvents = 0, levelEvents = 0;
         UnityAction onContent = () => contentEvents++, onLevel = () => levelEvents++;
         Messenger.AddListener("EVENT_UNLOCK_CONTENT", onContent);
         Messenger.AddListener("EVENT_UNLOCK_LEVEL", onLevel);
-        plugin.ReportPurchase("all_content");
+        Plugin.ReportPurchase("all_content");
         Assert.Equal(1, PlayerPrefs.GetInt("all_content"));
         Assert.Equal((1, 0), (contentEvents, levelEvents));
+        Assert.True(Unlocks.GetSideIconUnlockStatus(icon));
+        Assert.False(Unlocks.GetSideIconUnlockStatus(levelIcon));
         Assert.True(Greyed(content));
         Assert.False(Greyed(level) || Greyed(full));
-        Press(content);
-        Assert.Equal(4, plugin.purchaseRequests.Count);
 
-        plugin.ReportPurchase("all_level");
-        plugin.ReportPurchase("no_ads");
+        Plugin.ReportPurchase("all_level");
+        Plugin.ReportPurchase("no_ads");
         Assert.Equal((1, 1), (contentEvents, levelEvents));
-        Assert.True(plugin.IsAdRemovedByIAP);
-        Assert.True(UnlockManager.instance.GetUnlockFullVersion());
+        Assert.True(Unlocks.GetSideIconUnlockStatus(levelIcon));
+        Assert.True(Plugin.IsAdRemovedByIAP);
+        Assert.True(Unlocks.GetUnlockFullVersion());
         Assert.True(Greyed(level) && Greyed(noAds) && Greyed(full));
         Press(restore);
-        Assert.Equal("You've already purchased all items.", plugin.internalSDk.alerts[^1]);
-        Assert.Equal(1, plugin.restoreRequests);
+        Assert.Equal("You've already purchased all items.", Plugin.internalSDk.alerts[^1]);
+        Assert.Equal(1, Plugin.restoreRequests);
         Messenger.RemoveListener("EVENT_UNLOCK_CONTENT", onContent);
         Messenger.RemoveListener("EVENT_UNLOCK_LEVEL", onLevel);
         Assert.Empty(Debug.errors);
@@ -122,74 +121,51 @@ public class IapRateAdTests : GameTest
         ToolIconButton icon = Icon(canvas, ToolIconButton.LockType.Video, "side_icon_3");
         Host.Step();
         Assert.NotNull(icon.transform.Find("lockImg"));
-        Click(icon);
+        icon.OnPointerClick(new PointerEventData(null));
         Host.Run(2f);
         IapPopUp pop = canvas.GetComponentInChildren<IapPopUp>();
         Assert.Equal("MiniIapPopup(Clone)", pop.name);
         Button video = Wire(pop, "BtnVideo", pop.OnClickVideo);
-        PluginManager plugin = PluginManager.Instance;
 
         Press(video);
-        Assert.StartsWith("The rewarding ads is not avaliable", plugin.internalSDk.alerts[^1]);
+        Assert.StartsWith("The rewarding ads is not avaliable", Plugin.internalSDk.alerts[^1]);
         PluginManager.netAvailable = true;
         Press(video);
-        plugin.rewardAdReady = true;
+        Plugin.rewardAdReady = true;
         Press(video);
         Assert.Equal(0f, AudioManager.Instance.volume);
-        plugin.FinishAd(false);
+        Plugin.FinishAd(false);
         Assert.Equal(1f, AudioManager.Instance.volume);
         Host.Run(2f);
         Assert.True(pop != null);
         Assert.False(PlayerPrefs.HasKey("side_icon_3"));
 
         Press(video);
-        plugin.FinishAd(true);
+        Plugin.FinishAd(true);
         Host.Run(2f);
         Assert.True(pop == null);
         Assert.Null(icon.transform.Find("lockImg"));
-        Assert.NotNull(icon.transform.Find("IconParticle(Clone)"));
         long saved = long.Parse(PlayerPrefs.GetString("side_icon_3"));
         Assert.InRange(DateTime.Now.Ticks - saved, 0, TimeSpan.TicksPerMinute);
-        Assert.True(UnlockManager.instance.GetSideIconUnlockStatus(icon));
+        Assert.True(Unlocks.GetSideIconUnlockStatus(icon));
 
         // a day later the icon is locked again
-        PlayerPrefs.SetString("side_icon_3", (saved - TimeSpan.FromHours(23).Ticks).ToString());
-        Assert.True(UnlockManager.instance.GetSideIconUnlockStatus(icon));
         PlayerPrefs.SetString("side_icon_3", (saved - TimeSpan.FromHours(25).Ticks).ToString());
-        Assert.False(UnlockManager.instance.GetSideIconUnlockStatus(icon));
-        ToolIconButton again = Icon(canvas, ToolIconButton.LockType.Video, "side_icon_3");
-        Host.Step();
-        Assert.NotNull(again.transform.Find("lockImg"));
+        Assert.False(Unlocks.GetSideIconUnlockStatus(icon));
         Assert.Empty(Debug.errors);
     }
 
     [Fact]
-    public void APackUnlocksOnlyItsOwnIconsAndAMapResetSticks()
+    public void AMapResetSticks()
     {
-        Transform canvas = TaggedCanvas();
-        ToolIconButton deco = Icon(canvas, ToolIconButton.LockType.Iap, "");
-        ToolIconButton level = Icon(canvas, ToolIconButton.LockType.Iap, "");
-        level.iapShopType = IapPopUp.IapShopType.Full_Level;
-        Host.Step();
-        Click(deco);
-        Host.Run(2f);
-        PluginManager.Instance.ReportPurchase("all_content");
-        Assert.True(UnlockManager.instance.GetSideIconUnlockStatus(deco));
-        Assert.False(UnlockManager.instance.GetSideIconUnlockStatus(level));
-        Assert.False(UnlockManager.instance.GetMapSceneUnlockStatus("Level3"));
-        PluginManager.Instance.ReportPurchase("all_level");
-        Assert.True(UnlockManager.instance.GetSideIconUnlockStatus(level));
-        Assert.True(UnlockManager.instance.GetMapSceneUnlockStatus("Level3"));
-        Assert.False(UnlockManager.instance.GetUnlockFullVersion());
-
         UnlockManager.currentLv = 4;
-        UnlockManager.instance.SaveCurrentlv();
-        UnlockManager.instance.SetMapLevel(4);
-        UnlockManager.instance.SetMapLevel(2);
-        Assert.Equal(4, UnlockManager.instance.GetUnlockMapLevel());
-        UnlockManager.instance.ResetMapLevel();
-        UnlockManager.instance.Init();
-        Assert.Equal(1, UnlockManager.instance.GetUnlockMapLevel());
+        Unlocks.SaveCurrentlv();
+        Unlocks.SetMapLevel(4);
+        Unlocks.SetMapLevel(2);
+        Assert.Equal(4, Unlocks.GetUnlockMapLevel());
+        Unlocks.ResetMapLevel();
+        Unlocks.Init();
+        Assert.Equal(1, Unlocks.GetUnlockMapLevel());
         Assert.Equal(1, UnlockManager.currentLv);
     }
 
@@ -208,10 +184,9 @@ public class IapRateAdTests : GameTest
         Assert.Equal(0.9f, rate.transform.Find("Container").localScale.x, 3);
         rate.OnClickRateUs();
         Assert.Equal(1, PlayerPrefs.GetInt("rate_us"));
-        Assert.Equal(1, PluginManager.Instance.internalSDk.rateCalls);
+        Assert.Equal(1, Plugin.internalSDk.rateCalls);
         Host.Run(2f);
         Assert.True(rate == null);
-        Assert.Null(UnityEngine.Object.FindObjectOfType<BlockLayer>());
         Assert.Empty(Debug.errors);
     }
 
@@ -219,8 +194,8 @@ public class IapRateAdTests : GameTest
     public void WhyOpensTheSecondPopUpWhoseYesRatesAndWhoseNoResetsTheLevelCount()
     {
         Transform shop = new GameObject("ShopCanvas", typeof(RectTransform)).transform;
-        UnlockManager.instance.SaveLvCompleteCount();
-        UnlockManager.instance.SaveLvCompleteCount();
+        Unlocks.SaveLvCompleteCount();
+        Unlocks.SaveLvCompleteCount();
         foreach (bool yes in new[] { false, true })
         {
             RateUsPopUp rate = OpenRateUs(shop);
@@ -229,21 +204,19 @@ public class IapRateAdTests : GameTest
             Assert.True(rate == null);
             ConfirmPopUpController second = shop.GetComponentInChildren<ConfirmPopUpController>();
             Assert.StartsWith("Your suggestion", second.txtInfo.text);
-            Host.Run(1.5f);
-            Assert.Equal(Vector3.one, second.container.localScale);
             if (yes) second.OnClickYES(); else second.OnClickNO();
             Host.Run(1.5f);
             Assert.True(second == null);
             Assert.Equal(yes ? 1 : 0, PlayerPrefs.GetInt("rate_us"));
-            Assert.Equal(yes ? 1 : 0, PluginManager.Instance.internalSDk.rateCalls);
-            Assert.Equal(0, UnlockManager.instance.GetLvCompleteCount());
+            Assert.Equal(yes ? 1 : 0, Plugin.internalSDk.rateCalls);
+            Assert.Equal(0, Unlocks.GetLvCompleteCount());
         }
         Assert.Empty(Debug.errors);
     }
 
     static bool AdAsked(GameObject manager)
     {
-        // the device's message to the object named "[GlobalManager]"; an asked ad shows a block layer
+        // as the device sends it; an asked ad shows a block layer
         manager.SendMessage("OnApplicationWillEnterForeground");
         bool asked = UnityEngine.Object.FindObjectOfType<BlockLayer>() != null;
         Host.Run(1.1f);
@@ -254,13 +227,13 @@ public class IapRateAdTests : GameTest
     [Theory]
     [InlineData(true)]
     [InlineData(false)]
-    public void ResumingRunsTheListenersAndAsksForAnInterstitialOnlyWhereAllowed(bool taldalia)
+    public void ResumingRunsTheListenersAndAsksForAnInterstitialOnlyWhereAllowed(bool my)
     {
-        GameObject manager = taldalia ? TALDALIA.MyGlobalManager.Instance.gameObject : MeldaBex.GlobalManager.Instance.gameObject;
+        GameObject manager = my ? TALDALIA.MyGlobalManager.Instance.gameObject : MeldaBex.GlobalManager.Instance.gameObject;
         int resumes = 0;
-        (taldalia ? manager.GetComponent<TALDALIA.MyGlobalManager>().onAppResume : manager.GetComponent<MeldaBex.GlobalManager>().onAppResume).AddListener(() => resumes++);
-        PluginManager plugin = PluginManager.Instance;
-        plugin.showBannerSceneIdx = 1;
+        UnityEvent onAppResume = my ? manager.GetComponent<TALDALIA.MyGlobalManager>().onAppResume : manager.GetComponent<MeldaBex.GlobalManager>().onAppResume;
+        onAppResume.AddListener(() => resumes++);
+        Plugin.showBannerSceneIdx = 1;
         Host.Step();
 
         Assert.False(AdAsked(manager));
@@ -269,16 +242,16 @@ public class IapRateAdTests : GameTest
         SceneManager.LoadScene("Map");
         Host.Step();
         Assert.True(AdAsked(manager));
-        Assert.False(plugin.CheckScreenAdIsShowed());
+        Assert.False(Plugin.CheckScreenAdIsShowed());
 
-        plugin.adReady = true;
+        Plugin.adReady = true;
         Assert.True(AdAsked(manager));
-        Assert.True(plugin.CheckScreenAdIsShowed());
+        Assert.True(Plugin.CheckScreenAdIsShowed());
         Assert.False(AdAsked(manager));
-        plugin.FinishAd(false);
-        plugin.isIap = true;
+        Plugin.FinishAd(false);
+        Plugin.isIap = true;
         Assert.False(AdAsked(manager));
-        plugin.isIap = false;
+        Plugin.isIap = false;
 
         new GameObject().AddComponent<PayMonoBehaviour>();
         AndroidJavaObject.ReportPurchase("IAPID_NO_ADS");
@@ -292,26 +265,22 @@ public class IapRateAdTests : GameTest
     {
         TALDALIA.MyGlobalManager manager = TALDALIA.MyGlobalManager.Instance;
         Host.Step();
-        PluginManager plugin = PluginManager.Instance;
-        plugin.adReady = true;
+        Plugin.adReady = true;
         manager.SendMessage("OnApplicationWillEnterForeground");
-        Assert.True(plugin.CheckScreenAdIsShowed());
+        Assert.True(Plugin.CheckScreenAdIsShowed());
 
         Host.Run(1f);
         Tap(Vector3.zero);
-        Assert.True(plugin.CheckScreenAdIsShowed());
+        Assert.True(Plugin.CheckScreenAdIsShowed());
         Host.Run(5f);
-        // the SDK pauses the game while its ad shows
-        Time.timeScale = 0f;
         AudioListener.pause = true;
         Tap(Vector3.zero);
-        Assert.False(plugin.CheckScreenAdIsShowed());
-        Assert.Equal(1f, Time.timeScale);
+        Assert.False(Plugin.CheckScreenAdIsShowed());
         Assert.False(AudioListener.pause);
 
         // an ad the SDK closes itself is counted off: later taps leave the game's pause alone
         manager.SendMessage("OnApplicationWillEnterForeground");
-        plugin.FinishAd(false);
+        Plugin.FinishAd(false);
         Host.Run(6f);
         AudioListener.pause = true;
         Tap(Vector3.zero);

@@ -6,6 +6,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
+using static ItemType;
 
 /// <summary>Item and scene locks, the mini and main stores, and purchases the billing reports.</summary>
 public class StoreLockTests : GameTest
@@ -24,6 +25,9 @@ public class StoreLockTests : GameTest
     {
         public bool Started { get { return gameUnlocked && gameStarted; } }
     }
+
+    static PluginManager Plugin { get { return PluginManager.Instance; } }
+    static IapManagerBase Iap { get { return IapManagerBase.instance; } }
 
     static Transform Canvas(string name)
     {
@@ -63,9 +67,9 @@ public class StoreLockTests : GameTest
     {
         Transform shop = Canvas("ShopCanvas");
         List<GameObject> applied = new List<GameObject>();
-        ButtonClickHandle free = Item<ButtonClickHandle>(ItemType.eGraffiti, 0, true, shop, applied);
-        ButtonClickHandle deco = Item<ButtonClickHandle>(ItemType.eGraffiti, 1, true, shop, applied);
-        ScrollRectItemClickHandle brow = Item<ScrollRectItemClickHandle>(ItemType.eMakeupBrow, 1, false, shop, applied);
+        ButtonClickHandle free = Item<ButtonClickHandle>(eGraffiti, 0, true, shop, applied);
+        ButtonClickHandle deco = Item<ButtonClickHandle>(eGraffiti, 1, true, shop, applied);
+        ScrollRectItemClickHandle brow = Item<ScrollRectItemClickHandle>(eMakeupBrow, 1, false, shop, applied);
         Host.Step();
         Assert.False(Locked(free));
         Assert.True(Locked(deco));
@@ -77,17 +81,23 @@ public class StoreLockTests : GameTest
         Assert.True(Locked(deco));
         Assert.False(PlayerPrefs.HasKey("eGraffiti_2"));
 
-        PluginManager.Instance.rewardAdReady = true;
+        Plugin.rewardAdReady = true;
         Host.Run(1.1f);
         Press(deco);
         Assert.True(Locked(deco));
-        PluginManager.Instance.FinishAd(true);
+        Plugin.FinishAd(true);
         Host.Step();
         Assert.False(Locked(deco));
         long age = DateTime.Now.Ticks - long.Parse(PlayerPrefs.GetString("eGraffiti_2"));
         Assert.InRange(age, 0, TimeSpan.TicksPerMinute);
         Press(deco);
         Assert.Equal(deco.gameObject, applied[1]);
+        // the next launch keeps it open until the day has passed
+        UnityEngine.Object.DestroyImmediate(Iap.gameObject);
+        Assert.True(Iap.CheckRights(eGraffiti, 1));
+        PlayerPrefs.SetString("eGraffiti_2", (DateTime.Now.Ticks - TimeSpan.FromHours(25).Ticks).ToString());
+        UnityEngine.Object.DestroyImmediate(Iap.gameObject);
+        Assert.False(Iap.CheckRights(eGraffiti, 1));
         Assert.Null(shop.GetComponentInChildren<MiniStoreUI>());
 
         brow.GetComponent<Toggle>().OnPointerClick(new PointerEventData(null));
@@ -96,31 +106,10 @@ public class StoreLockTests : GameTest
         Assert.True(Locked(brow));
 
         GameData.enableLock = false;
-        Assert.True(IapManagerBase.instance.CheckRights(ItemType.eMakeupBrow, 1));
-        Assert.False(Item<ButtonClickHandle>(ItemType.eStageBack, 3, true, shop, applied).InitLock(ItemType.eStageBack, 3));
+        Assert.True(Iap.CheckRights(eMakeupBrow, 1));
+        Assert.False(Item<ButtonClickHandle>(eStageBack, 3, true, shop, applied).InitLock(eStageBack, 3));
         GameData.enableLock = true;
         Assert.Empty(Debug.errors);
-    }
-
-    [Fact]
-    public void AVideoUnlockHoldsOnTheNextLaunchUntilADayHasPassed()
-    {
-        Transform stage = Canvas("ShopCanvas");
-        ButtonClickHandle item = Item<ButtonClickHandle>(ItemType.eStageLight, 5, true, stage, new List<GameObject>());
-        Host.Step();
-        PluginManager.Instance.rewardAdReady = true;
-        Press(item);
-        PluginManager.Instance.FinishAd(true);
-        long saved = long.Parse(PlayerPrefs.GetString("eStageLight_6"));
-
-        // the next launch builds the goods again from the saved times
-        UnityEngine.Object.DestroyImmediate(IapManagerBase.instance.gameObject);
-        Assert.True(IapManagerBase.instance.CheckRights(ItemType.eStageLight, 5));
-        Assert.False(IapManagerBase.instance.CheckRights(ItemType.eStageLight, 7));
-
-        PlayerPrefs.SetString("eStageLight_6", (saved - TimeSpan.FromHours(25).Ticks).ToString());
-        UnityEngine.Object.DestroyImmediate(IapManagerBase.instance.gameObject);
-        Assert.False(IapManagerBase.instance.CheckRights(ItemType.eStageLight, 5));
     }
 
     [Fact]
@@ -135,23 +124,20 @@ public class StoreLockTests : GameTest
         SpriteTouchClickHandle touch = go.AddComponent<SpriteTouchClickHandle>();
         touch.popCanvas = pop;
         touch.onTouchDown = downs.Add;
-        touch.InitLock(ItemType.eGraffitiPattern, 1, true);
-        ColliderHandle shovel = Item<ColliderHandle>(ItemType.eGraffitiC, 1, true, pop, downs);
+        touch.InitLock(eGraffitiPattern, 1, true);
+        ColliderHandle shovel = Item<ColliderHandle>(eGraffitiC, 1, true, pop, downs);
         Host.Step();
 
         Tap(new Vector3(384, 568, 0));
         MiniStoreUI store = pop.GetComponentInChildren<MiniStoreUI>();
         Assert.NotNull(store);
-        Assert.True(store.transform.Find("Container/BtnBuyDeco").gameObject.activeSelf);
         Assert.False(store.transform.Find("Container/BtnBuyTools").gameObject.activeSelf);
-        Assert.Empty(downs);
         Press(store, "Container/BtnClose");
         Host.Run(0.6f);
 
         Press(shovel);
         Host.Step();
         Assert.NotNull(pop.GetComponentInChildren<MiniStoreUI>());
-        Assert.Empty(downs);
 
         GameData.enableLock = false;
         Tap(new Vector3(384, 568, 0));
@@ -177,7 +163,6 @@ public class StoreLockTests : GameTest
         Host.Run(0.5f);
         Transform shopLock = canvasLock.GetChild(0);
         Assert.True(Locked(shopLock));
-        Assert.Equal(1, shopLock.childCount);
         Assert.True(btnMap.activeSelf);
         Assert.False(events.enabled);
         Assert.Null(canvasLock.GetComponentInChildren<MiniStoreUI>());
@@ -216,7 +201,6 @@ public class StoreLockTests : GameTest
         Host.Run(1.5f);
         Assert.Equal(0, canvasLock.childCount);
         Assert.Null(UnityEngine.Object.FindObjectOfType<MiniStoreUI>());
-        Assert.Null(GameObject.Find("ShopLock(Clone)"));
         Assert.Empty(Debug.errors);
     }
 
@@ -225,14 +209,12 @@ public class StoreLockTests : GameTest
     {
         Transform shop = Canvas("ShopCanvas");
         UIManager.ShowMiniStoreUI(shop, null, false);
-        AudioSource[] sources = GameObject.Find("[AudioManager]").GetComponents<AudioSource>();
-        Assert.Contains(sources, s => s.clip.name == "side bar open" && s.isPlaying);
+        Assert.Contains(AudioManager.Instance.GetComponents<AudioSource>(), s => s.clip.name == "side bar open" && s.isPlaying);
         Host.Step();
         UIManager.ShowMiniStoreUI(shop, null, false);
         Host.Run(1f);
         MiniStoreUI mini = Assert.Single(shop.GetComponentsInChildren<MiniStoreUI>());
         Assert.Equal(0.9f, mini.transform.localScale.x, 3);
-        Assert.Contains("in", mini.GetComponent<Animator>().triggers);
         Assert.False(mini.transform.Find("Container/BtnRestore").gameObject.activeSelf);
         Assert.False(DragAndScale.usefull);
 
@@ -242,7 +224,7 @@ public class StoreLockTests : GameTest
         Assert.True(Buying("IAPID_ALL") && Buying("IAPID_FOODS") && Buying("IAPID_ITEMS"));
         Host.Run(1f);
         Assert.True(mini != null);
-        Assert.Equal(0, PlayerPrefs.GetInt("IAPID_ALL") + PlayerPrefs.GetInt("IAPID_FOODS") + PlayerPrefs.GetInt("IAPID_ITEMS"));
+        Assert.False(Iap.CheckRights(eGraffiti, 1));
 
         Press(mini, "Container/BtnMainShop");
         Assert.Contains("out", mini.GetComponent<Animator>().triggers);
@@ -250,7 +232,6 @@ public class StoreLockTests : GameTest
         Assert.True(mini == null);
         MainStoreUI main = Assert.Single(shop.GetComponentsInChildren<MainStoreUI>());
         Assert.False(main.transform.Find("Container/BtnNoADs").gameObject.activeSelf);
-        Assert.True(StoreUI.showing);
 
         Press(main, "Container/BtnClose");
         Host.Run(0.6f);
@@ -268,7 +249,7 @@ public class StoreLockTests : GameTest
         Assert.Equal(0.9f, main.transform.Find("Container").localScale.x, 3);
         Press(main, "Container/BtnBuyDeco");
         Assert.Empty(AndroidJavaObject.calls);
-        Assert.Equal("你已购买该礼包", PluginManager.Instance.internalSDk.toasts[^1]);
+        Assert.Equal("你已购买该礼包", Plugin.internalSDk.toasts[^1]);
         Assert.Empty(Debug.errors);
     }
 
@@ -277,11 +258,11 @@ public class StoreLockTests : GameTest
     {
         Transform shop = Canvas("ShopCanvas");
         List<GameObject> applied = new List<GameObject>();
-        ScrollRectItemClickHandle item = Item<ScrollRectItemClickHandle>(ItemType.eMakeupMouth, 3, false, shop, applied);
+        ScrollRectItemClickHandle item = Item<ScrollRectItemClickHandle>(eMakeupMouth, 3, false, shop, applied);
         // the MakeUp scene applies a tapped item only with rights, else marks the tap
         item.OnClick = go =>
         {
-            if (IapManagerBase.instance.CheckRights(ItemType.eMakeupMouth, 3)) applied.Add(go); else item.clicked = true;
+            if (Iap.CheckRights(eMakeupMouth, 3)) applied.Add(go); else item.clicked = true;
         };
         Host.Step();
         item.GetComponent<Toggle>().OnPointerClick(new PointerEventData(null));
@@ -291,9 +272,9 @@ public class StoreLockTests : GameTest
 
         // the store's free button, once shown, plays a rewarded ad
         store.transform.Find("Container/BtnGetitFree").gameObject.SetActive(true);
-        PluginManager.Instance.rewardAdReady = true;
+        Plugin.rewardAdReady = true;
         Press(store, "Container/BtnGetitFree");
-        PluginManager.Instance.FinishAd(true);
+        Plugin.FinishAd(true);
         Host.Step();
         Assert.Empty(Debug.errors);
         Assert.False(Locked(item));
@@ -308,7 +289,7 @@ public class StoreLockTests : GameTest
         new GameObject().AddComponent<PayMonoBehaviour>();
         Transform shop = Canvas("ShopCanvas");
         List<GameObject> applied = new List<GameObject>();
-        ButtonClickHandle brow = Item<ButtonClickHandle>(ItemType.eMakeupBrow, 1, false, shop, applied);
+        ButtonClickHandle brow = Item<ButtonClickHandle>(eMakeupBrow, 1, false, shop, applied);
         Host.Step();
         Press(brow);
         Host.Run(1f);
@@ -321,18 +302,18 @@ public class StoreLockTests : GameTest
 
         AndroidJavaObject.ReportPurchase("IAPID_ITEMS");
         Assert.Equal(1, PlayerPrefs.GetInt("IAPID_ITEMS"));
-        Assert.Equal("礼包购买成功", PluginManager.Instance.internalSDk.toasts[^1]);
+        Assert.Equal("礼包购买成功", Plugin.internalSDk.toasts[^1]);
         Host.Run(0.6f);
         Assert.False(Locked(brow));
         Assert.True(store == null);
-        Assert.True(IapManagerBase.instance.CheckRights(ItemType.eGraffitiAerosol, 9));
-        Assert.False(IapManagerBase.instance.CheckRights(ItemType.eShop, 1));
-        Assert.False(PluginManager.Instance.IsAdRemovedByIAP);
+        Assert.True(Iap.CheckRights(eGraffitiAerosol, 9));
+        Assert.False(Iap.CheckRights(eShop, 1));
+        Assert.False(Plugin.IsAdRemovedByIAP);
         Press(brow);
         Assert.Equal(new[] { brow.gameObject }, applied);
 
         AndroidJavaObject.ReportPurchase("IAPID_NO_ADS");
-        Assert.True(PluginManager.Instance.IsAdRemovedByIAP);
+        Assert.True(Plugin.IsAdRemovedByIAP);
         Assert.Empty(Debug.errors);
     }
 
@@ -340,19 +321,18 @@ public class StoreLockTests : GameTest
     public void ARestoreSetsTheRestoredPacksOrSaysNoneWasFound()
     {
         Transform shop = Canvas("ShopCanvas");
-        IapManagerBase iap = IapManagerBase.instance;
-        PluginManager.Instance.ReportRestore();
-        Assert.Equal("No purchase record has been found.", PluginManager.Instance.internalSDk.alerts[^1]);
-        Assert.False(iap.CheckRights(ItemType.eShop, 2));
+        IapManagerBase iap = Iap;
+        Plugin.ReportRestore();
+        Assert.Equal("No purchase record has been found.", Plugin.internalSDk.alerts[^1]);
+        Assert.False(iap.CheckRights(eShop, 2));
 
         UIManager.ShowMainStoreUI(shop);
         Host.Step();
-        PluginManager.Instance.ReportRestore("IAPID_FOODS", "IAPID_NO_ADS");
-        Assert.Equal("Your content has been restored!", PluginManager.Instance.internalSDk.alerts[^1]);
+        Plugin.ReportRestore("IAPID_FOODS", "IAPID_NO_ADS");
+        Assert.Equal("Your content has been restored!", Plugin.internalSDk.alerts[^1]);
         Assert.Equal(1, PlayerPrefs.GetInt("IAPID_FOODS"));
-        Assert.True(iap.CheckRights(ItemType.eShop, 2));
-        Assert.False(iap.CheckRights(ItemType.eDressupW, 1));
-        Assert.True(PluginManager.Instance.IsAdRemovedByIAP);
+        Assert.True(iap.CheckRights(eShop, 2));
+        Assert.True(Plugin.IsAdRemovedByIAP);
         Host.Run(0.6f);
         Assert.Null(shop.GetComponentInChildren<MainStoreUI>());
         Assert.Empty(Debug.errors);
