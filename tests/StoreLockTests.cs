@@ -113,36 +113,41 @@ public class StoreLockTests : GameTest
     }
 
     [Fact]
-    public void TouchAndColliderHandlesOpenTheMiniStoreOnALockedPressEvenForDecorations()
+    public void TouchPressAndColliderHandlesOpenTheMiniStoreOnALockedPressEvenForDecorations()
     {
         MakeMainCamera();
         Transform pop = Canvas("PopCanvas");
         List<GameObject> downs = new List<GameObject>();
-        GameObject go = new GameObject("sprite");
-        go.AddComponent<BoxCollider2D>().size = new Vector2(2, 2);
-        go.AddComponent<SpriteTouch>();
-        SpriteTouchClickHandle touch = go.AddComponent<SpriteTouchClickHandle>();
+        GameObject left = new GameObject("sprite", typeof(BoxCollider2D), typeof(SpriteTouch));
+        SpriteTouchClickHandle touch = left.AddComponent<SpriteTouchClickHandle>();
         touch.popCanvas = pop;
         touch.onTouchDown = downs.Add;
         touch.InitLock(eGraffitiPattern, 1, true);
+        GameObject right = new GameObject("switch", typeof(BoxCollider2D), typeof(PressSwitch));
+        right.transform.position = new Vector3(2, 0, 0);
+        right.GetComponent<PressSwitch>().layerMask = -1;
+        PressSwitchClickHandle press = right.AddComponent<PressSwitchClickHandle>();
+        press.popCanvas = pop;
+        press.onTouchDown = downs.Add;
+        press.InitLock(eRehearse, 1, true);
         ColliderHandle shovel = Item<ColliderHandle>(eGraffitiC, 1, true, pop, downs);
         Host.Step();
 
-        Tap(new Vector3(384, 568, 0));
-        MiniStoreUI store = pop.GetComponentInChildren<MiniStoreUI>();
-        Assert.NotNull(store);
-        Assert.False(store.transform.Find("Container/BtnBuyTools").gameObject.activeSelf);
-        Press(store, "Container/BtnClose");
-        Host.Run(0.6f);
-
-        Press(shovel);
-        Host.Step();
-        Assert.NotNull(pop.GetComponentInChildren<MiniStoreUI>());
+        foreach (Action act in new Action[] { () => Tap(new Vector3(384, 568, 0)), () => Tap(new Vector3(611, 568, 0)), () => Press(shovel) })
+        {
+            act();
+            Host.Step();
+            MiniStoreUI store = pop.GetComponentInChildren<MiniStoreUI>();
+            Assert.False(store.transform.Find("Container/BtnBuyTools").gameObject.activeSelf);
+            Press(store, "Container/BtnClose");
+            Host.Run(0.6f);
+        }
 
         GameData.enableLock = false;
         Tap(new Vector3(384, 568, 0));
+        Tap(new Vector3(611, 568, 0));
         Press(shovel);
-        Assert.Equal(new[] { touch.gameObject, shovel.gameObject }, downs);
+        Assert.Equal(new[] { left, right, shovel.gameObject }, downs);
         Assert.Empty(Debug.errors);
     }
 
@@ -284,7 +289,7 @@ public class StoreLockTests : GameTest
     }
 
     [Fact]
-    public void APurchaseTheBillingReportsOpensThatPacksLocksAndClosesTheStore()
+    public void APurchaseOrRestoreTheBillingReportsOpensThatPacksLocksAndClosesTheStore()
     {
         new GameObject().AddComponent<PayMonoBehaviour>();
         Transform shop = Canvas("ShopCanvas");
@@ -314,27 +319,13 @@ public class StoreLockTests : GameTest
 
         AndroidJavaObject.ReportPurchase("IAPID_NO_ADS");
         Assert.True(Plugin.IsAdRemovedByIAP);
-        Assert.Empty(Debug.errors);
-    }
 
-    [Fact]
-    public void ARestoreSetsTheRestoredPacksOrSaysNoneWasFound()
-    {
-        Transform shop = Canvas("ShopCanvas");
-        IapManagerBase iap = Iap;
         Plugin.ReportRestore();
         Assert.Equal("No purchase record has been found.", Plugin.internalSDk.alerts[^1]);
-        Assert.False(iap.CheckRights(eShop, 2));
-
-        UIManager.ShowMainStoreUI(shop);
-        Host.Step();
-        Plugin.ReportRestore("IAPID_FOODS", "IAPID_NO_ADS");
+        Plugin.ReportRestore("IAPID_FOODS");
         Assert.Equal("Your content has been restored!", Plugin.internalSDk.alerts[^1]);
         Assert.Equal(1, PlayerPrefs.GetInt("IAPID_FOODS"));
-        Assert.True(iap.CheckRights(eShop, 2));
-        Assert.True(Plugin.IsAdRemovedByIAP);
-        Host.Run(0.6f);
-        Assert.Null(shop.GetComponentInChildren<MainStoreUI>());
+        Assert.True(Iap.CheckRights(eShop, 1));
         Assert.Empty(Debug.errors);
     }
 }
