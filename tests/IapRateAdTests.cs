@@ -1,0 +1,291 @@
+using System;
+using Plugin_Ext;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>The IAP popup and unlock flags, rate us, and the ad on returning to the app.</summary>
+public class IapRateAdTests : GameTest
+{
+    public IapRateAdTests()
+    {
+        PluginManager.netAvailable = false;
+    }
+
+    static PluginManager Plugin { get { return PluginManager.Instance; } }
+    static UnlockManager Unlocks { get { return UnlockManager.instance; } }
+
+    static Transform TaggedCanvas()
+    {
+        GameObject canvas = new GameObject("Canvas", typeof(RectTransform));
+        canvas.tag = "Canvas";
+        return canvas.transform;
+    }
+
+    /// <summary>A side icon as the inspector sets it.</summary>
+    static ToolIconButton Icon(Transform canvas, ToolIconButton.LockType lockType, string id)
+    {
+        ToolIconButton icon = new GameObject("icon", typeof(RectTransform)).AddComponent<ToolIconButton>();
+        icon.transform.SetParent(canvas);
+        icon.lockType = lockType;
+        icon.id = id;
+        Sprite sprite = Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero);
+        icon.iapUnlockSprite = sprite;
+        icon.adUnlockSprite = sprite;
+        return icon;
+    }
+
+    /// <summary>Wires a popup button to its handler, as the inspector does.</summary>
+    static Button Wire(IapPopUp pop, string name, UnityAction handler)
+    {
+        Button button = pop.transform.Find("Container/" + name).GetComponent<Button>();
+        button.onClick.AddListener(handler);
+        return button;
+    }
+
+    static void Press(Button button)
+    {
+        button.OnPointerClick(new PointerEventData(null));
+    }
+
+    static bool Greyed(Button button)
+    {
+        return !button.enabled && button.GetComponent<Image>().color.Equals(Color.gray);
+    }
+
+    [Fact]
+    public void TheIapPopUpAsksTheStoreAndABoughtPackSavesItsFlagAndGreysItsButton()
+    {
+        Transform canvas = TaggedCanvas();
+        ToolIconButton icon = Icon(canvas, ToolIconButton.LockType.Iap, "");
+        ToolIconButton levelIcon = Icon(canvas, ToolIconButton.LockType.Iap, "");
+        levelIcon.iapShopType = IapPopUp.IapShopType.Full_Level;
+        Host.Step();
+        icon.OnPointerClick(new PointerEventData(null));
+        Host.Run(2f);
+        IapPopUp pop = canvas.GetComponentInChildren<IapPopUp>();
+        Button full = Wire(pop, "BtnFullVersion", pop.OnClickGetFullVersion);
+        Button content = Wire(pop, "BtnAllContent", pop.OnClickGetAllContent);
+        Button level = Wire(pop, "BtnAllLevel", pop.OnClickGetAllLevel);
+        Button noAds = Wire(pop, "BtnNoAds", pop.OnClickGetNoAds);
+        Button restore = Wire(pop, "BtnRestore", pop.OnClickRestore);
+
+        Press(full);
+        Assert.Equal("Network is NOT available.", Plugin.internalSDk.alerts[^1]);
+        Assert.Empty(Plugin.purchaseRequests);
+        PluginManager.netAvailable = true;
+        Press(full);
+        Press(content);
+        Press(level);
+        Press(noAds);
+        Press(restore);
+        Assert.Equal(new[] { "full_version", "all_content", "all_level", "no_ads" }, Plugin.purchaseRequests);
+        Assert.Equal(1, Plugin.restoreRequests);
+        Assert.False(Unlocks.GetUnlockAllContent());
+
+        int contentEvents = 0, levelEvents = 0;
+        UnityAction onContent = () => contentEvents++, onLevel = () => levelEvents++;
+        Messenger.AddListener("EVENT_UNLOCK_CONTENT", onContent);
+        Messenger.AddListener("EVENT_UNLOCK_LEVEL", onLevel);
+        Plugin.ReportPurchase("all_content");
+        Assert.Equal(1, PlayerPrefs.GetInt("all_content"));
+        Assert.Equal((1, 0), (contentEvents, levelEvents));
+        Assert.True(Unlocks.GetSideIconUnlockStatus(icon));
+        Assert.False(Unlocks.GetSideIconUnlockStatus(levelIcon));
+        Assert.True(Greyed(content));
+        Assert.False(Greyed(level) || Greyed(full));
+
+        Plugin.ReportPurchase("all_level");
+        Plugin.ReportPurchase("no_ads");
+        Assert.Equal((1, 1), (contentEvents, levelEvents));
+        Assert.True(Unlocks.GetSideIconUnlockStatus(levelIcon));
+        Assert.True(Plugin.IsAdRemovedByIAP);
+        Assert.True(Unlocks.GetUnlockFullVersion());
+        Assert.True(Greyed(level) && Greyed(noAds) && Greyed(full));
+        Press(restore);
+        Assert.Equal("You've already purchased all items.", Plugin.internalSDk.alerts[^1]);
+        Assert.Equal(1, Plugin.restoreRequests);
+        Messenger.RemoveListener("EVENT_UNLOCK_CONTENT", onContent);
+        Messenger.RemoveListener("EVENT_UNLOCK_LEVEL", onLevel);
+        Assert.Empty(Debug.errors);
+    }
+
+    [Fact]
+    public void TheVideoButtonUnlocksTheIconForADayOnlyAfterARewardedAd()
+    {
+        Transform canvas = TaggedCanvas();
+        ToolIconButton icon = Icon(canvas, ToolIconButton.LockType.Video, "side_icon_3");
+        Host.Step();
+        Assert.NotNull(icon.transform.Find("lockImg"));
+        icon.OnPointerClick(new PointerEventData(null));
+        Host.Run(2f);
+        IapPopUp pop = canvas.GetComponentInChildren<IapPopUp>();
+        Assert.Equal("MiniIapPopup(Clone)", pop.name);
+        Button video = Wire(pop, "BtnVideo", pop.OnClickVideo);
+
+        Press(video);
+        Assert.StartsWith("The rewarding ads is not avaliable", Plugin.internalSDk.alerts[^1]);
+        PluginManager.netAvailable = true;
+        Press(video);
+        Plugin.rewardAdReady = true;
+        Press(video);
+        Assert.Equal(0f, AudioManager.Instance.volume);
+        Plugin.FinishAd(false);
+        Assert.Equal(1f, AudioManager.Instance.volume);
+        Host.Run(2f);
+        Assert.True(pop != null);
+        Assert.False(PlayerPrefs.HasKey("side_icon_3"));
+
+        Press(video);
+        Plugin.FinishAd(true);
+        Host.Run(2f);
+        Assert.True(pop == null);
+        Assert.Null(icon.transform.Find("lockImg"));
+        long saved = long.Parse(PlayerPrefs.GetString("side_icon_3"));
+        Assert.InRange(DateTime.Now.Ticks - saved, 0, TimeSpan.TicksPerMinute);
+        Assert.True(Unlocks.GetSideIconUnlockStatus(icon));
+
+        // a day later the icon is locked again
+        PlayerPrefs.SetString("side_icon_3", (saved - TimeSpan.FromHours(25).Ticks).ToString());
+        Assert.False(Unlocks.GetSideIconUnlockStatus(icon));
+        Assert.Empty(Debug.errors);
+    }
+
+    [Fact]
+    public void AMapResetSticks()
+    {
+        UnlockManager.currentLv = 4;
+        Unlocks.SaveCurrentlv();
+        Unlocks.SetMapLevel(4);
+        Unlocks.SetMapLevel(2);
+        Assert.Equal(4, Unlocks.GetUnlockMapLevel());
+        Unlocks.ResetMapLevel();
+        Unlocks.Init();
+        Assert.Equal(1, Unlocks.GetUnlockMapLevel());
+        Assert.Equal(1, UnlockManager.currentLv);
+    }
+
+    static RateUsPopUp OpenRateUs(Transform shop)
+    {
+        UIManager.ShowRateus(shop);
+        Host.Run(1f);
+        return shop.GetComponentInChildren<RateUsPopUp>();
+    }
+
+    [Fact]
+    public void RateUsSavesTheRatingAsksTheStoreAndCloses()
+    {
+        Transform shop = new GameObject("ShopCanvas", typeof(RectTransform)).transform;
+        RateUsPopUp rate = OpenRateUs(shop);
+        Assert.Equal(0.9f, rate.transform.Find("Container").localScale.x, 3);
+        rate.OnClickRateUs();
+        Assert.Equal(1, PlayerPrefs.GetInt("rate_us"));
+        Assert.Equal(1, Plugin.internalSDk.rateCalls);
+        Host.Run(2f);
+        Assert.True(rate == null);
+        Assert.Empty(Debug.errors);
+    }
+
+    [Fact]
+    public void WhyOpensTheSecondPopUpWhoseYesRatesAndWhoseNoResetsTheLevelCount()
+    {
+        Transform shop = new GameObject("ShopCanvas", typeof(RectTransform)).transform;
+        Unlocks.SaveLvCompleteCount();
+        Unlocks.SaveLvCompleteCount();
+        foreach (bool yes in new[] { false, true })
+        {
+            RateUsPopUp rate = OpenRateUs(shop);
+            rate.OnClickWhy();
+            Host.Run(0.6f);
+            Assert.True(rate == null);
+            ConfirmPopUpController second = shop.GetComponentInChildren<ConfirmPopUpController>();
+            Assert.StartsWith("Your suggestion", second.txtInfo.text);
+            if (yes) second.OnClickYES(); else second.OnClickNO();
+            Host.Run(1.5f);
+            Assert.True(second == null);
+            Assert.Equal(yes ? 1 : 0, PlayerPrefs.GetInt("rate_us"));
+            Assert.Equal(yes ? 1 : 0, Plugin.internalSDk.rateCalls);
+            Assert.Equal(0, Unlocks.GetLvCompleteCount());
+        }
+        Assert.Empty(Debug.errors);
+    }
+
+    static bool AdAsked(GameObject manager)
+    {
+        // as the device sends it; an asked ad shows a block layer
+        manager.SendMessage("OnApplicationWillEnterForeground");
+        bool asked = UnityEngine.Object.FindObjectOfType<BlockLayer>() != null;
+        Host.Run(1.1f);
+        Assert.Null(UnityEngine.Object.FindObjectOfType<BlockLayer>());
+        return asked;
+    }
+
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void ResumingRunsTheListenersAndAsksForAnInterstitialOnlyWhereAllowed(bool my)
+    {
+        GameObject manager = my ? TALDALIA.MyGlobalManager.Instance.gameObject : MeldaBex.GlobalManager.Instance.gameObject;
+        int resumes = 0;
+        UnityEvent onAppResume = my ? manager.GetComponent<TALDALIA.MyGlobalManager>().onAppResume : manager.GetComponent<MeldaBex.GlobalManager>().onAppResume;
+        onAppResume.AddListener(() => resumes++);
+        Plugin.showBannerSceneIdx = 1;
+        Host.Step();
+
+        Assert.False(AdAsked(manager));
+        SceneManager.LoadScene("Home");
+        Host.Step();
+        SceneManager.LoadScene("Map");
+        Host.Step();
+        Assert.True(AdAsked(manager));
+        Assert.False(Plugin.CheckScreenAdIsShowed());
+
+        Plugin.adReady = true;
+        Assert.True(AdAsked(manager));
+        Assert.True(Plugin.CheckScreenAdIsShowed());
+        Assert.False(AdAsked(manager));
+        Plugin.FinishAd(false);
+        Plugin.isIap = true;
+        Assert.False(AdAsked(manager));
+        Plugin.isIap = false;
+
+        new GameObject().AddComponent<PayMonoBehaviour>();
+        AndroidJavaObject.ReportPurchase("IAPID_NO_ADS");
+        Assert.False(AdAsked(manager));
+        Assert.Equal(6, resumes);
+        Assert.Empty(Debug.errors);
+    }
+
+    [Fact]
+    public void AShownInterstitialClosesOnATapOnlyAfterItsDelay()
+    {
+        TALDALIA.MyGlobalManager manager = TALDALIA.MyGlobalManager.Instance;
+        Host.Step();
+        Plugin.adReady = true;
+        manager.SendMessage("OnApplicationWillEnterForeground");
+        Assert.True(Plugin.CheckScreenAdIsShowed());
+
+        Host.Run(1f);
+        Tap(Vector3.zero);
+        Assert.True(Plugin.CheckScreenAdIsShowed());
+        Host.Run(5f);
+        AudioListener.pause = true;
+        Tap(Vector3.zero);
+        Assert.False(Plugin.CheckScreenAdIsShowed());
+        Assert.False(AudioListener.pause);
+
+        // an ad the SDK closes itself is counted off: later taps leave the game's pause alone
+        manager.SendMessage("OnApplicationWillEnterForeground");
+        Plugin.FinishAd(false);
+        Host.Run(6f);
+        AudioListener.pause = true;
+        Tap(Vector3.zero);
+        Assert.True(AudioListener.pause);
+        AudioListener.pause = false;
+        Assert.Empty(Debug.errors);
+    }
+}
