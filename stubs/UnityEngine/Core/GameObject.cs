@@ -113,11 +113,11 @@ namespace UnityEngine
         public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
         public Component GetComponentInChildren(Type type, bool includeInactive)
         {
-            if (!includeInactive && !activeInHierarchy) return null;
             Component c = GetComponent(type);
             if (c != null) return c;
             foreach (Transform t in m_transform)
             {
+                if (!includeInactive && !t.gameObject.activeInHierarchy) continue;
                 c = t.gameObject.GetComponentInChildren(type, includeInactive);
                 if (c != null) return c;
             }
@@ -149,12 +149,14 @@ namespace UnityEngine
         }
         void CollectTree<T>(List<T> l, bool includeInactive, bool firstOnly)
         {
-            if (!includeInactive && !(m_isAsset ? m_active : activeInHierarchy)) return;
+            // as Unity documents: the object called on is always searched, its children only when active
             Collect(l, firstOnly, true);
             if (firstOnly && l.Count > 0) return;
             foreach (Transform t in m_transform)
             {
-                t.gameObject.CollectTree(l, includeInactive, firstOnly);
+                GameObject c = t.gameObject;
+                if (!includeInactive && !(c.m_isAsset ? c.m_active : c.activeInHierarchy)) continue;
+                c.CollectTree(l, includeInactive, firstOnly);
                 if (firstOnly && l.Count > 0) return;
             }
         }
