@@ -62,11 +62,11 @@ public class MakeUp : Performance {
     if (UnityEngine.Random.Range(1, 10) % 2 == 0) {
       SetPositonX(redGirl.transform, -1);
       Say(redGirl, "makeup 1", dialogRed, "meangirl_dark_makeup");
-      DestroyImmediate(darkGirl);
+      DestroyImmediate(darkGirl.gameObject);
     } else {
       Say(darkGirl, "makeup 2", dialogDark, "meangirl_dark_makeup");
       SetPositonX(darkGirl.transform, -1);
-      DestroyImmediate(redGirl);
+      DestroyImmediate(redGirl.gameObject);
     }
   }
 
@@ -92,7 +92,7 @@ public class MakeUp : Performance {
 
   public void OnBtnTakePhoto() {
     capturer.gameObject.SetActive(true);
-    UIManager.instance.LockScreen();
+    UIManager.instance.LockScreen(1f);
     AudioManager.Instance.PlaySoundEffect(AudioPathManager.Instance.GetSoundPath("button_camera.mp3").ToString());
     var tex = capturer.TakePhoto();
     {
