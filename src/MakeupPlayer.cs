@@ -153,16 +153,16 @@ public class MakeupPlayer : Player
 
 
     /// <summary>
-    /// sortName still comes from the last Makeup call, so this builds mouth paths only while that
-    /// name is "mouth".
+    /// With index 0 it loads "mouth_u_00.png" and "mouth_d_00.png", whatever the last Makeup call
+    /// was.
     /// </summary>
     void ChangeMouth(int index)
     {
-        string path = GetMakeupPath(sortName, index, "u");
+        string path = GetMakeupPath("mouth", index, "u");
         ChangeClothByMesh(path, armature, "mouth_up", () =>
         {
         });
-        path = GetMakeupPath(sortName, index, "d");
+        path = GetMakeupPath("mouth", index, "d");
         ChangeClothByMesh(path, armature, "mouth_down", () =>
         {
         });
@@ -247,10 +247,9 @@ public class MakeupPlayer : Player
                         checker[i].Drawing(nibPos, null);
 
                         Debug.Log($"checker[{i}].Progress: {checker[i].Progress}");
-                        // Half coverage counts as done. OnComplete may run on several frames while
-                        // the button is held and progress stays above 0.5, unless the hidden
-                        // painters stop reporting isInited.
-                        if (checker[i].Progress >= 0.5f)
+                        // Half coverage counts as done, once: OnComplete clears started, which
+                        // ResetMakeup sets again when a canvas is prepared for painting.
+                        if (started && checker[i].Progress >= 0.5f)
                         {
                             painter[i].ShowScribbleComplete();
                             OnComplete();
@@ -284,6 +283,7 @@ public class MakeupPlayer : Player
     /// </summary>
     void ResetMakeup()
     {
+        started = true;
         for (int i = 0; i < painter.Length; i++)
         {
             if (painter[i] != null)
