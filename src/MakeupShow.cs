@@ -135,9 +135,7 @@ public class MakeupShow : Player
             ChangeBrow (pSortName, pItemIndex);
             break;
         case "eyeline":
-            // The "eyeline" category writes its path to the eyeshadow object's DynamicAsset, not
-            // to eyeline.
-            eyeshadow.GetComponent<DynamicAsset> ().url = GetMakeupPath (pSortName, pItemIndex);
+            eyeline.GetComponent<DynamicAsset> ().url = GetMakeupPath (pSortName, pItemIndex);
             break;
         case "eyeshadow":
             ChangeEyeshadow (pSortName, pItemIndex);
