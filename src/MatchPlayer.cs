@@ -444,11 +444,11 @@ public class MatchPlayer : Performance
 	{
 		int clickedIndex = int.Parse (clickedItem.name);
 		if (FullVisibleV (clickedItem.transform, scrollRect) && IapManagerBase.instance.CheckRights (GameData.instance.itemType, clickedIndex)) {
-			// Names are zero-based, but PlaySound expects 1..4, so index 0 plays CHEERS1. A fifth
-			// item would index past the sound list.
+			// Names are zero-based, but PlayEffect expects 1..4, so index 0 plays CHEERS1 or the
+			// first trail colours. A fifth item would index past the sound list.
 			itemIndex = clickedIndex + 1;
 			PlayItemSelectionSound ();
-			PlaySound (itemIndex);
+			PlayEffect (sortName, itemIndex);
 		} else {
 			// A locked or partly hidden item passes the tap to its click handler instead, which
 			// then deals with the lock.

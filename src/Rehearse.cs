@@ -286,7 +286,7 @@ public class Rehearse : Performance {
         // 先让舞蹈跳着
         GameData.instance.danceList[rehearseIndex] = index;
         // Starts the leader dancing the newly placed move as a preview.
-        Dancing(player, rehearseIndex);
+        Dancing(player, rehearseIndex, true);
 
     }
 

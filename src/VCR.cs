@@ -102,7 +102,7 @@ public partial class VCR : MonoBehaviour {
             // ReadPixels reads from the active render texture, so this must be set on every pass
             // before reading.
             RenderTexture.active = videoCameraTarget;
-            var capRect = new Rect(VideoRect.x, VideoRect.y, (int)_frameSize.width, (int)_frameSize.height);
+            var capRect = new Rect(VideoRect.x, VideoRect.y, (int)vfs.width, (int)vfs.height);
             tex.ReadPixels(capRect, 0, 0, false);
             tex.Apply();
             byte[] bytes = tex.EncodeToJPG();

@@ -95,12 +95,15 @@ namespace UnityEngine
 
         // Copies the rectangle (pixels, origin bottom-left) of the active RenderTexture, or of the
         // never-drawn screen when none is active, to (destX, destY); parts outside either are skipped.
+        // A rectangle reaching outside the RenderTexture logs Unity's error first.
         public void ReadPixels(Rect source, int destX, int destY) { ReadPixels(source, destX, destY, true); }
         public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps)
         {
             RenderTexture rt = RenderTexture.active;
             int sw = rt != null ? rt.width : Screen.width, sh = rt != null ? rt.height : Screen.height;
             int sx = (int)source.x, sy = (int)source.y, w = (int)source.width, h = (int)source.height;
+            if (rt != null && (sx < 0 || sy < 0 || sx + w > sw || sy + h > sh))
+                Debug.LogError("Trying to read pixels out of bounds: (" + sx + ", " + sy + ", " + w + ", " + h + ") from a " + sw + "x" + sh + " RenderTexture");
             for (int j = 0; j < h; j++)
             {
                 int ty = destY + j, fy = sy + j;
