@@ -447,8 +447,7 @@ public class Stage : BaseLayer
         });
 
         rightLight.transform.localPosition = new Vector3(7.16f, -2.64f, 0);
-        // Unlike the other presets, this rotation sets non-zero x and y Euler angles.
-        rightLight.transform.rotation = Quaternion.Euler(new Vector3(7.16f, -2.64f, -53));
+        rightLight.transform.rotation = Quaternion.Euler(new Vector3(0, 0, -53));
         rightLight.DORotate(new Vector3(0, 0, -150), 1f, RotateMode.Fast)
             .SetLoops(loopTimes, LoopType.Yoyo)
         .OnComplete(() =>

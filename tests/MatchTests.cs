@@ -204,6 +204,13 @@ public class MatchTests : GameTest
             Assert.Equal(3, items.childCount);
             Assert.NotNull(items.GetChild(1).Find("[LOCK]"));
             Pick(items.GetChild(1));
+            if (cat == "light")
+            {
+                Pick(items.GetChild(0));
+                Assert.True(stage.lights.transform.Find("front").gameObject.activeSelf);
+                Vector3 right = stage.lights.transform.Find("right/spotlight").eulerAngles;
+                Assert.Equal(new[] { 0f, 0f, 307f }, new[] { right.x, right.y, right.z }.Select(a => (float)System.Math.Round(a)));
+            }
             Pick(items.GetChild(2));
             stage.OnOk(ok);
             Host.Run(1.1f);
