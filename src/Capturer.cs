@@ -63,9 +63,9 @@ public class Capturer : MonoBehaviour
 
     public byte[] Save(string path)
     {
-        // Encodes whatever the last TakePhoto produced, at JPEG quality 90. TakePhoto must run
-        // first or texture is null.
-        byte[] bytes = this.texture.EncodeToJPG(90);
+        // Encodes whatever the last TakePhoto produced as PNG, matching the ".png" share path.
+        // TakePhoto must run first or texture is null.
+        byte[] bytes = this.texture.EncodeToPNG();
 
         Debug.Log("TakePhoto.path: " + path);
         System.IO.File.WriteAllBytes(path, bytes);

@@ -101,7 +101,6 @@ public class ShareUI : MonoBehaviour
             OnImageSaveSuccessed();
         };
         PluginManager.Instance.RequestPermission();
-        OnImageSaveSuccessed();
     }
 
     private void OnTwitterBtn()

@@ -228,11 +228,9 @@ public class UIManager : MonoBehaviour {
 
 	public void HideDialog(GameObject dialog, GameObject next = null) {
 		float normalScale = 0;
-		dialog.transform.localScale = Vector3.zero;
-		dialog.SetActive(true);
 		dialog.transform.DOScale(new Vector3(normalScale, normalScale, 1f), 0.5f).OnComplete(() => {
+			dialog.SetActive(false);
 			if (next != null) {
-				dialog.SetActive(false);
 				ShowDialog(next);
 			}
 		});
