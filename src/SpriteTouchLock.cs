@@ -150,11 +150,11 @@ public class SpriteTouchLock : MonoBehaviour {
 		}
 
 		// A click counts only if it is released within 0.5 seconds over the same collider. onUp
-		// fires on every release inside that window, even one off the sprite.
-		if (m_isDown && Input.GetMouseButtonUp (0) && Time.realtimeSinceStartup - m_touchTimeDelta < 0.5f) {
+		// fires on every release, even a later one or one off the sprite.
+		if (m_isDown && Input.GetMouseButtonUp (0)) {
 			Vector3 mousePos2D = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 			Collider2D[] cos = Physics2D.OverlapPointAll(mousePos2D,layerMask);
-			if(cos != null && cos.Length > 0 && cos[0] == m_col){
+			if(Time.realtimeSinceStartup - m_touchTimeDelta < 0.5f && cos != null && cos.Length > 0 && cos[0] == m_col){
 				CheckClickLock();					
 			}
 			m_isDown = false;
