@@ -30,6 +30,10 @@ public class SceneComponentTests : GameTest
         return go;
     }
 
+    static void Near(Vector3 expected, Vector3 actual) { Assert.True((expected - actual).magnitude < 0.01f, expected + " != " + actual); }
+    static Button NewButton(string name) { return new GameObject(name, typeof(Image), typeof(Button)).GetComponent<Button>(); }
+    static void Click(Button b) { b.OnPointerClick(new PointerEventData(null)); }
+
     static Sprite Blank() { return Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.one * 0.5f); }
 
     // In the open mini IAP popup the player watches the whole rewarded video; the popup closes
@@ -216,6 +220,163 @@ public class SceneComponentTests : GameTest
         tool.OnPointerClick(e);
         Assert.Equal(1, used);
         Assert.True(UnlockManager.instance.GetSideIconUnlockStatus(tool));
+        Assert.Empty(Debug.errors);
+    }
+    [Fact]
+    public void SpriteDragLineAndRectKeepTheDraggedSpriteOnTheSegmentAndInTheRect()
+    {
+        SpriteDragLine line = Body("bead", 0, 0, typeof(SpriteDrag), typeof(SpriteDragLine)).GetComponent<SpriteDragLine>();
+        line.dragStartPos = new GameObject("start").transform;
+        line.dragEndPos = new GameObject("end").transform;
+        line.dragEndPos.position = new Vector3(4, 2, 0);
+        Press(0, 0);
+        MoveTo(6, 3);
+        Near(new Vector3(4, 2, 0), line.transform.position);
+        MoveTo(2, 3);
+        Near(new Vector3(2, 1, 0), line.transform.position);
+        Release();
+
+        SpriteDragRect rect = Body("card", 0, -3, typeof(SpriteDrag), typeof(SpriteDragRect)).GetComponent<SpriteDragRect>();
+        (rect.leftBottom = new GameObject("lb").transform).position = new Vector3(-1, -4, 0);
+        (rect.rightTop = new GameObject("rt").transform).position = new Vector3(1, -2, 0);
+        Press(0, -3);
+        MoveTo(0.5f, -2.5f);
+        MoveTo(3, -3);
+        Near(new Vector3(0.5f, -2.5f, 0), rect.transform.position);
+        Release();
+    }
+
+    [Fact]
+    public void ScrollHelperAndButtonsScrollTheirListsWhileTheScreenIsLocked()
+    {
+        EventSystem events = new GameObject("EventSystem").AddComponent<EventSystem>();
+        RectTransform view = new GameObject("Viewport").AddComponent<RectTransform>();
+        view.sizeDelta = new Vector2(800, 600);
+        RectTransform content = new GameObject("Content").AddComponent<RectTransform>();
+        content.SetParent(view);
+        content.sizeDelta = new Vector2(2000, 1500);
+
+        ScrollRectHelper.instance.ScrollToLeft(view, content, 1f);
+        Assert.Equal(-1200f, content.anchoredPosition.x);
+        Host.Run(0.5f);
+        Assert.InRange(content.anchoredPosition.x, -650f, -550f);
+        Assert.False(events.enabled);
+        Host.Run(0.6f);
+        Assert.Equal(0f, content.anchoredPosition.x);
+        Assert.True(events.enabled);
+        ScrollRectHelper.instance.ScrollToTop(view, content, 1f);
+        Host.Run(1.1f);
+        Assert.Equal(-900f, content.anchoredPosition.y);
+        ScrollRectHelper.instance.ScrollOffsetY(view, content, 10, 1f);
+        Host.Run(1.1f);
+        Assert.InRange(content.anchoredPosition.y, -900f + 250, -900f + 350);
+
+        ScrollRect list = new GameObject("List").AddComponent<ScrollRect>();
+        ScrollButtonController[] buttons = new ScrollButtonController[3];
+        ScrollButtonController.Direction[] dirs = { ScrollButtonController.Direction.UpBtn, ScrollButtonController.Direction.DownBtn, ScrollButtonController.Direction.RightBtn };
+        for (int i = 0; i < 3; i++)
+        {
+            buttons[i] = NewButton("Btn" + i).gameObject.AddComponent<ScrollButtonController>();
+            buttons[i].scrollRect = list;
+            buttons[i].direction = dirs[i];
+            buttons[i].disX = buttons[i].disY = 0.25f;
+        }
+        Host.Step();
+        Click(buttons[1].GetComponent<Button>());
+        Click(buttons[2].GetComponent<Button>());
+        Host.Run(0.5f);
+        Assert.Equal((1f, 0.25f), (list.verticalNormalizedPosition, list.horizontalNormalizedPosition));
+        Click(buttons[0].GetComponent<Button>());
+        Host.Run(0.5f);
+        Assert.Equal(0.75f, list.verticalNormalizedPosition, 3);
+    }
+
+    [Fact]
+    public void ProgressBarFillsUpToTheValueOverTheTimeAndNeverBack()
+    {
+        ProgressBar bar = new GameObject("Bar").AddComponent<ProgressBar>();
+        bar.bar = new GameObject("Fill").AddComponent<Image>();
+        Host.Step();
+        Assert.Equal(Image.Type.Filled, bar.bar.type);
+        bar.SetProgressValue(1f, 0.6f);
+        Host.Run(0.5f);
+        Assert.InRange(bar.bar.fillAmount, 0.27f, 0.33f);
+        Host.Run(0.6f);
+        Assert.Equal(0.6f, bar.bar.fillAmount, 1);
+        bar.SetProgressValue(1f, 0.2f);
+        Host.Run(1f);
+        Assert.Equal(0.6f, bar.progress, 1);
+    }
+
+    [Fact]
+    public void InteractionUtileSwitchesDragsTouchesCollidersAndAButtonForAWhile()
+    {
+        GameObject tool = Body("tool", 0, 0, typeof(SpriteDrag));
+        GameObject ball = Body("ball", 0, 3, typeof(SpriteTouch));
+        ball.transform.SetParent(tool.transform);
+        InteractionUtile ui = InteractionUtile.instance;
+        ui.DisableDragAndCollider(tool);
+        ui.DisableTouches(tool);
+        Press(0, 0);
+        MoveTo(1, 0);
+        Release();
+        Near(Vector3.zero, tool.transform.position);
+        Assert.False(ball.GetComponent<SpriteTouch>().enabled);
+
+        ui.EnableDragAndCollider(tool);
+        ui.EnableTouches(tool);
+        Press(0, 0);
+        MoveTo(1, 0);
+        Release();
+        Near(new Vector3(1, 0, 0), tool.transform.position);
+        Assert.True(ball.GetComponent<SpriteTouch>().enabled);
+        ui.DisableBoxColliders(tool);
+        Assert.False(ball.GetComponent<BoxCollider2D>().enabled);
+        ui.EnableBoxCollider(tool);
+        Assert.True(ball.GetComponent<BoxCollider2D>().enabled);
+        ui.DisableTouchAndCollider(new GameObject("plain"));
+
+        Button btn = NewButton("BtnOk");
+        ui.DisableButton(btn, 1f);
+        Host.Run(0.9f);
+        Assert.False(btn.interactable);
+        Host.Run(0.2f);
+        Assert.True(btn.interactable);
+        Assert.Empty(Debug.errors);
+    }
+
+    [Fact]
+    public void OverlaysStackLoadingOpensAndTheHintFingerMovesHidesAndStops()
+    {
+        BlockLayer.Show();
+        BlockLayer.Show("BlockLayer");
+        BlockLayer.Remove();
+        Host.Step();
+        Assert.Null(GameObject.Find("BlockLayer(Clone)"));
+        BlockLayer.Remove(0.5f);
+        Host.Run(0.4f);
+        Assert.NotNull(GameObject.Find("BlockLayer2(Clone)"));
+        Host.Run(0.2f);
+        Assert.Null(GameObject.Find("BlockLayer2(Clone)"));
+
+        Loading loading = Loading.Create();
+        Assert.Equal(1.2f, loading.transform.Find("Content/Bg").localScale.y, 3);
+
+        Transform finger = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/Finger/finger")).transform;
+        SpriteRenderer hand = finger.GetComponentInChildren<SpriteRenderer>();
+        FingerScript.doMoveFinger(finger, new Vector3(0, 0, 5), new Vector3(2, 0, 0), 1f);
+        Host.Run(0.5f);
+        Assert.True(hand.enabled);
+        Near(new Vector3(1, 0, 0), finger.position);
+        Host.Run(0.6f);
+        Assert.False(hand.enabled);
+        Near(Vector3.zero, finger.position);
+        Host.Run(2.4f); // the hint repeats after two seconds
+        Near(new Vector3(1, 0, 0), finger.position);
+        FingerScript.HideFinger(finger.gameObject);
+        Host.Run(1f);
+        Assert.False(finger.gameObject.activeSelf);
+        Near(new Vector3(1, 0, 0), finger.position);
         Assert.Empty(Debug.errors);
     }
 }
