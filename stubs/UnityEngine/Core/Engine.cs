@@ -1,5 +1,5 @@
 // Stand-in for the Unity player loop (internal): the live objects, the frame's order (Start, Update,
-// Invoke, coroutines, LateUpdate, end of frame), deferred destroys and scene loads.
+// Invoke, coroutines, LateUpdate, OnGUI, end of frame), deferred destroys and scene loads.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -193,6 +193,8 @@ namespace UnityEngine.StandIn
             foreach (Coroutine c in s_coroutines.ToArray())
                 if (!c.done && c.lastFrame != Time.frameCount && !(c.wait is WaitForEndOfFrame) && c.Ready()) c.Advance();
             RunAll(list, "LateUpdate");
+            foreach (MonoBehaviour mb in list)
+                if (mb && mb.m_started && mb.isActiveAndEnabled) { GUILayout.BeginLayout(); Messages.Invoke(mb, "OnGUI"); }
             foreach (Coroutine c in s_coroutines.ToArray())
                 if (!c.done && c.wait is WaitForEndOfFrame && c.Ready()) c.Advance();
             s_coroutines.RemoveAll(c => c.done);

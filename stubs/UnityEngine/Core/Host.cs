@@ -77,7 +77,7 @@ namespace UnityEngine.StandIn
             SetScreenSize(768, 1136);
             Application.openedUrls.Clear(); Application.quitRequested = false;
             Debug.errors.Clear();
-            RenderTexture.active = null;
+            RenderTexture.active = null; GL.s_pixelMatrix = null;
             PlayerPrefs.Reload();
         }
     }
