@@ -52,7 +52,7 @@ public class ReelAnimation : MonoBehaviour
             {
                 rec = GetComponent<SpriteRenderer>().sprite.textureRect;
 
-                rec = new Rect(rec.min.x / 100f, rec.min.y / 100f, rec.max.x / 100f, rec.max.y / 100f);
+                rec = new Rect(rec.min.x / 100f, rec.min.y / 100f, rec.width / 100f, rec.height / 100f);
 
                 x = -(rec.max.x - rec.min.x)/2;
                 max = (rec.max.x - rec.min.x)/2;

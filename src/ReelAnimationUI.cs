@@ -54,7 +54,7 @@ public class ReelAnimationUI : MonoBehaviour
             {
                 rec = GetComponent<Image>().sprite.textureRect;
 
-                rec = new Rect(rec.min.x, rec.min.y, rec.max.x, rec.max.y);
+                rec = new Rect(rec.min.x, rec.min.y, rec.width, rec.height);
 
                 // Values stay in texture pixels, with no division by 100. The edge moves from
                 // -width to 0 in steps of 10 per frame, so a 200-pixel-wide sprite takes 20

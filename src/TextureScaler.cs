@@ -17,6 +17,7 @@ public class TextureScaler
         ret.Resize(width, height);
         // The read rectangle starts at the origin and is exactly the target size.
         ret.ReadPixels(texR, 0, 0, true);
+        ret.Apply(true);
         return ret;
     }
 
