@@ -160,10 +160,4 @@ public class DressupTests : GameTest
             if (r.name == "piece(Clone)") yield return r.transform;
     }
 
-    static bool Playing(string clip)
-    {
-        foreach (AudioSource s in AudioManager.Instance.GetComponents<AudioSource>())
-            if (s.isPlaying && s.clip != null && s.clip.name == clip) return true;
-        return false;
-    }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
 using Xunit;
 
@@ -36,5 +37,19 @@ public abstract class GameTest
         Host.Step();
         Host.SetMouseButton(0, false);
         Host.Step();
+    }
+
+    /// <summary>A player's click on a button, toggle or other pointer-click control.</summary>
+    protected static void Click(Component c)
+    {
+        ((IPointerClickHandler)c).OnPointerClick(new PointerEventData(null));
+    }
+
+    /// <summary>Whether the game's AudioManager is playing the clip of that name.</summary>
+    protected static bool Playing(string clip)
+    {
+        foreach (AudioSource s in AudioManager.Instance.GetComponents<AudioSource>())
+            if (s.isPlaying && s.clip != null && s.clip.name == clip) return true;
+        return false;
     }
 }

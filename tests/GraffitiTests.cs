@@ -58,7 +58,7 @@ public class GraffitiTests : GameTest, IDisposable
         Assert.Equal(-1f, redGirl.transform.position.x);
         Assert.Contains("meangirl_dark_street", redGirl.GetComponent<Animator>().played);
         Assert.Equal("This wall is a mess. Clean it up before you paint!", dialogText.text);
-        Assert.Equal(1, Playing("street 1"));
+        Assert.Equal(1, PlayingCount("street 1"));
         Assert.False(cleaner.GetComponent<SpriteDrag>().enabled);
 
         Host.Run(4f);
@@ -105,7 +105,7 @@ public class GraffitiTests : GameTest, IDisposable
 
         // one pick-up sound a press: the trash's drag handlers run once
         Press(trash[0].transform.position);
-        Assert.Equal(1, Playing("comb_pick"));
+        Assert.Equal(1, PlayingCount("comb_pick"));
         Release();
         Bin();
         Assert.All(trash, t => Assert.True(t == null));
@@ -148,6 +148,7 @@ public class GraffitiTests : GameTest, IDisposable
         Choose(subItemsParent.Find("2"));
         Assert.Equal(25, graffiti.GetComponent<SpriteRenderer>().material.GetInt("_Hue"));
         Click(subOk);
+        Host.Step();
         Host.Run(1.1f);
         Assert.Equal(-1000f, subItemBox.anchoredPosition.y);
         Close();
@@ -156,6 +157,7 @@ public class GraffitiTests : GameTest, IDisposable
         Choose(Item(0));
         float y = itemsParent.anchoredPosition.y;
         Click(top);
+        Host.Step();
         Host.Run(1.6f);
         Assert.True(itemsParent.anchoredPosition.y > y);
         Close();
@@ -203,17 +205,17 @@ public class GraffitiTests : GameTest, IDisposable
         Host.SetMouseButton(0, false);
         Host.Step();
         Assert.Equal(Color.clear, SprayedAt(new Vector3(110, 704, 0)));
-        Assert.Equal(0, Playing("tint_use"));
+        Assert.Equal(0, PlayingCount("tint_use"));
 
         PressAt(new Vector3(500, 500, 0));
-        Assert.Equal(1, Playing("tint_use"));
+        Assert.Equal(1, PlayingCount("tint_use"));
         Vector3 under = cam.ScreenToWorldPoint(new Vector3(500, 500, 0));
         Assert.Equal(new Vector3(under.x, under.y, 0), pen.transform.position);
         Host.mousePosition = new Vector3(540, 500, 0);
         Host.Step();
         Host.SetMouseButton(0, false);
         Host.Step();
-        Assert.Equal(0, Playing("tint_use"));
+        Assert.Equal(0, PlayingCount("tint_use"));
         Assert.Equal(rest, pen.transform.position);
         Assert.Equal(new Color(87, 255, 0, 255) / 255, SprayedAt(new Vector3(520, 604, 0)));
         Assert.Equal(Color.clear, SprayedAt(new Vector3(520, 500, 0)));
@@ -480,12 +482,6 @@ public class GraffitiTests : GameTest, IDisposable
     static void Release() { Host.SetMouseButton(0, false); Host.Step(); }
     static void Trigger(GameObject target, GameObject other, string message) { target.SendMessage(message, other.GetComponent<Collider2D>()); }
 
-    static void Click(Component c)
-    {
-        ((IPointerClickHandler)c).OnPointerClick(new PointerEventData(null));
-        Host.Step();
-    }
-
     /// <summary>A pick: the item's toggle turned on (first off, when it is on).</summary>
     static void Choose(Transform item)
     {
@@ -558,7 +554,7 @@ public class GraffitiTests : GameTest, IDisposable
         Host.Run(1.1f);
     }
 
-    static int Playing(string clip)
+    static int PlayingCount(string clip)
     {
         int n = 0;
         foreach (AudioSource s in AudioManager.Instance.GetComponents<AudioSource>())

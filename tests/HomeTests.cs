@@ -269,11 +269,6 @@ public class HomeTests : GameTest, IDisposable
         return Sprite.Create(new Texture2D(200, 100), new Rect(0, 0, 200, 100), new Vector2(0.5f, 0.5f), 100f);
     }
 
-    static void Click(Selectable target)
-    {
-        ((IPointerClickHandler)target).OnPointerClick(new PointerEventData(null));
-    }
-
     static void PressEscape()
     {
         Host.SetKey(KeyCode.Escape, true);
@@ -281,15 +276,4 @@ public class HomeTests : GameTest, IDisposable
         Host.SetKey(KeyCode.Escape, false);
     }
 
-    static bool Playing(string clip)
-    {
-        foreach (AudioSource s in AudioManager.Instance.GetComponents<AudioSource>())
-        {
-            if (s.clip != null && s.clip.name == clip && s.isPlaying)
-            {
-                return true;
-            }
-        }
-        return false;
-    }
 }

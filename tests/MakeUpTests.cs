@@ -52,7 +52,7 @@ public class MakeUpTests : GameTest
         Assert.Contains("meangirl_dark_makeup", speaker.GetComponent<Animator>().played);
         Assert.True(redSpeaks ? darkGirl == null : redGirl == null);
         Assert.Equal(DialogTextData.Instance.GetText(line), speaker.GetComponentInChildren<Text>().text);
-        Assert.True(Heard(line));
+        Assert.True(Playing(line));
         Host.Run(2.3f);
         Assert.False(sortBox.gameObject.activeSelf);
 
@@ -377,7 +377,7 @@ public class MakeUpTests : GameTest
             Click(toggle);
         }
         Click(toggle);
-        bool said = Heard(lines[Array.IndexOf(sorts, sort)]);
+        bool said = Playing(lines[Array.IndexOf(sorts, sort)]);
         Host.Run(3f);
         return said;
     }
@@ -452,11 +452,6 @@ public class MakeUpTests : GameTest
     {
         Host.SetMouseButton(0, false);
         Host.Step();
-    }
-
-    static bool Heard(string clip)
-    {
-        return AudioManager.Instance.GetComponents<AudioSource>().Any(s => s.clip != null && s.clip.name == clip && s.isPlaying);
     }
 
     SpriteRenderer Slot(string slot)

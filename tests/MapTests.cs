@@ -104,7 +104,7 @@ public class MapTests : GameTest, IDisposable
         Host.Run(1.2f);
     }
 
-    static AudioSource Playing(string clip)
+    static AudioSource PlayingSource(string clip)
     {
         foreach (AudioSource s in GameObject.Find("[AudioManager]").GetComponents<AudioSource>())
             if (s.isPlaying && s.clip != null && s.clip.name == clip) return s;
@@ -142,7 +142,7 @@ public class MapTests : GameTest, IDisposable
         Host.Step();
 
         Assert.Equal("dailycare1.0_map", ModuleManager.Instance.currentModule);
-        Assert.True(Playing("3 - select").loop);
+        Assert.True(PlayingSource("3 - select").loop);
         Assert.Equal(1, roleCam.renderCount);
         Assert.Null(roleCam.targetTexture);
         Assert.NotNull(map.roleImg.sprite);
@@ -154,7 +154,7 @@ public class MapTests : GameTest, IDisposable
 
         Host.Run(1.2f);
         Assert.True(dialog.activeSelf);
-        Assert.NotNull(Playing("enter map"));
+        Assert.NotNull(PlayingSource("enter map"));
         Assert.StartsWith("Welcome to the city", dialog.GetComponentInChildren<Text>().text);
         Assert.False(events.enabled);
         Assert.False(lead.GetComponent<SpriteTouch>().enabled);
@@ -243,7 +243,7 @@ public class MapTests : GameTest, IDisposable
         Tap(cam.WorldToScreenPoint(door.transform.position));
         Host.Step();
         Assert.True(door.GetComponentInChildren<Particle2DSystem>().isPlaying);
-        Assert.True(Playing("shiny").volume > 0);
+        Assert.True(PlayingSource("shiny").volume > 0);
         Assert.False(events.enabled);
         Host.Run(0.9f);
         NextScene("Match");

@@ -76,11 +76,6 @@ public class MatchTests : GameTest
 
     static string Played(GameObject g) { return g.GetComponent<Animator>().played.Last(); }
 
-    static bool Playing(string clip)
-    {
-        return AudioManager.Instance.GetComponents<AudioSource>().Any(s => s.isPlaying && s.clip != null && s.clip.name == clip);
-    }
-
     static readonly Color Red = new Color(1, 0, 0), Green = new Color(0, 1, 0);
 
     static void AssertColor(Color expected, Color c)

@@ -31,7 +31,6 @@ public class PhotoShareAndComponentTests : GameTest, IDisposable
 	static void Release() { Host.SetMouseButton(0, false); Host.Step(); }
 	static void Drag(float x, float y, float toX, float toY) { Press(x, y); MoveTo(toX, toY); Release(); }
 	static void Near(float x, float y, Vector3 a) { Assert.True((new Vector3(x, y, 0) - a).magnitude < 0.01f, a + ""); }
-	static void Click(Component c) { ((IPointerClickHandler)c).OnPointerClick(new PointerEventData(null)); }
 	static Sprite Blank() { return Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero); }
 
 	static T Add<T>(string name, float x = 0, float y = 0, Transform parent = null) where T : Component

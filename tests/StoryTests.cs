@@ -202,15 +202,4 @@ public class StoryTests : GameTest
         return go;
     }
 
-    static bool Playing(string clip)
-    {
-        foreach (AudioSource s in AudioManager.Instance.GetComponents<AudioSource>())
-        {
-            if (s.clip != null && s.clip.name == clip && s.isPlaying)
-            {
-                return true;
-            }
-        }
-        return false;
-    }
 }

@@ -306,13 +306,6 @@ public class TrainningTests : GameTest, IDisposable
         for (float end = Time.time + seconds; !done() && Time.time < end;) Host.Step();
     }
 
-    static bool Playing(string clip)
-    {
-        foreach (AudioSource s in AudioManager.Instance.GetComponents<AudioSource>())
-            if (s.isPlaying && s.clip != null && s.clip.name == clip) return true;
-        return false;
-    }
-
     static void ClearMessenger()
     {
         ((IDictionary)typeof(Messenger).GetField("eventTable", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
