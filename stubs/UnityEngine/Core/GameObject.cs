@@ -96,35 +96,29 @@ namespace UnityEngine
             foreach (Component c in m_components) if (c && c.GetType().Name == type) return c;
             return null;
         }
-        public T[] GetComponents<T>() { List<T> l = new List<T>(); Collect(l, false, true); return l.ToArray(); }
+        public T[] GetComponents<T>() { return Cast<T>(GetComponents(typeof(T))); }
         public Component[] GetComponents(Type type)
         {
             List<Component> l = new List<Component>();
-            foreach (Component c in m_components) if (c && type.IsInstanceOfType(c)) l.Add(c);
+            Collect(l, type, false);
             return l.ToArray();
         }
         public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
-        public T GetComponentInChildren<T>(bool includeInactive)
-        {
-            List<T> l = new List<T>();
-            CollectTree(l, includeInactive, true);
-            return l.Count > 0 ? l[0] : default(T);
-        }
+        public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
         public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
         public Component GetComponentInChildren(Type type, bool includeInactive)
         {
-            Component c = GetComponent(type);
-            if (c != null) return c;
-            foreach (Transform t in m_transform)
-            {
-                if (!includeInactive && !t.gameObject.activeInHierarchy) continue;
-                c = t.gameObject.GetComponentInChildren(type, includeInactive);
-                if (c != null) return c;
-            }
-            return null;
+            List<Component> l = new List<Component>();
+            CollectTree(l, type, includeInactive, true);
+            return l.Count > 0 ? l[0] : null;
         }
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive) { List<T> l = new List<T>(); CollectTree(l, includeInactive, false); return l.ToArray(); }
+        public T[] GetComponentsInChildren<T>(bool includeInactive)
+        {
+            List<Component> l = new List<Component>();
+            CollectTree(l, typeof(T), includeInactive, false);
+            return Cast<T>(l.ToArray());
+        }
         public T GetComponentInParent<T>()
         {
             for (Transform t = m_transform; t != null; t = t.parent)
@@ -136,27 +130,28 @@ namespace UnityEngine
         }
         public T[] GetComponentsInParent<T>(bool includeInactive = false)
         {
-            List<T> l = new List<T>();
+            List<Component> l = new List<Component>();
             for (Transform t = m_transform; t != null; t = t.parent)
-                if (includeInactive || t.gameObject.activeInHierarchy) t.gameObject.Collect(l, false, false);
-            return l.ToArray();
+                if (includeInactive || t.gameObject.activeInHierarchy) t.gameObject.Collect(l, typeof(T), false);
+            return Cast<T>(l.ToArray());
         }
 
-        void Collect<T>(List<T> l, bool firstOnly, bool any)
+        static T[] Cast<T>(Component[] found) { return Array.ConvertAll(found, c => (T)(object)c); }
+        void Collect(List<Component> l, Type type, bool firstOnly)
         {
             foreach (Component c in m_components)
-                if (c && c is T t) { l.Add(t); if (firstOnly) return; }
+                if (c && type.IsInstanceOfType(c)) { l.Add(c); if (firstOnly) return; }
         }
-        void CollectTree<T>(List<T> l, bool includeInactive, bool firstOnly)
+        void CollectTree(List<Component> l, Type type, bool includeInactive, bool firstOnly)
         {
             // as Unity documents: the object called on is always searched, its children only when active
-            Collect(l, firstOnly, true);
+            Collect(l, type, firstOnly);
             if (firstOnly && l.Count > 0) return;
             foreach (Transform t in m_transform)
             {
                 GameObject c = t.gameObject;
                 if (!includeInactive && !(c.m_isAsset ? c.m_active : c.activeInHierarchy)) continue;
-                c.CollectTree(l, includeInactive, firstOnly);
+                c.CollectTree(l, type, includeInactive, firstOnly);
                 if (firstOnly && l.Count > 0) return;
             }
         }
