@@ -152,7 +152,7 @@ public class Trainning : BaseLayer {
 		ShowScore(score);
 		step = 1;
 		mainStep = 1;
-
+		continueSucced = 0;
 
 		Dance ();
 		PlayGame ();

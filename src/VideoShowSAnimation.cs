@@ -136,7 +136,7 @@ public class VideoShowSAnimation : MonoBehaviour
 
     /// <summary>
     /// Returns to the idle state: clears the path, shows the placeholder sprite, and shows a play
-    /// button again only for a recording that has frames.
+    /// button again only for a recording the list shows (more than 10 frames).
     /// </summary>
     public void Over()
     {
@@ -148,7 +148,7 @@ public class VideoShowSAnimation : MonoBehaviour
         m_SpriteFrames = null;
         playBtn1.gameObject.SetActive(false);
         playBtn2.gameObject.SetActive(false);
-        if (m_video1Count!=0)
+        if (m_video1Count >10)
         {
             playBtn1.gameObject.SetActive(true);
             // Restores the first-frame thumbnail that LoadSpr cached.
@@ -157,7 +157,7 @@ public class VideoShowSAnimation : MonoBehaviour
                 img1.sprite = m_img1Spr;
             }
         }
-        if (m_video2Count != 0)
+        if (m_video2Count >10)
         {
             playBtn2.gameObject.SetActive(true);
             if (m_img2Spr != null)

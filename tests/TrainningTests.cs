@@ -120,19 +120,7 @@ public class TrainningTests : GameTest, IDisposable
         game.OnLevelSelect(3);
         game.OnCloseHowToPlay();
         List<float> spawns = new List<float>();
-        List<string> stages = new List<string>();
-        while (stages.Count < 15 && Time.time < 30f)
-        {
-            Host.Step();
-            List<Ball> live = LiveBalls();
-            if (live.Count > 0) spawns.Add(Time.time);
-            foreach (Ball b in live)
-                if (stages.Count < 15)
-                {
-                    TapBall(b);
-                    stages.Add(Dance().Substring("meangirl_lead_dancestage".Length));
-                }
-        }
+        List<string> stages = HitInARow(15, spawns);
         for (int i = 1; i < spawns.Count; i++) Assert.InRange(spawns[i] - spawns[i - 1], 0.9f, 1.1f);
         Assert.Equal(new[] { "1_2", "1_2", "1_2", "1_2", "2_2", "2_2", "2_2", "2_2", "2_2", "3_2", "3_2", "3_2", "3_2", "3_2", "1_2" }, stages);
     }
@@ -174,11 +162,10 @@ public class TrainningTests : GameTest, IDisposable
         Assert.Equal(0f, game.scoreSlider.GetComponent<Slider>().value);
         Assert.Equal("meangirl_lead_dancestage1_1", Dance());
 
-        RunUntil(() => LiveBalls().Count > 0, 2.5f);
-        List<Ball> hit = LiveBalls();
-        hit.ForEach(TapBall);
+        // the streak starts again too: the dance moves on at the 5th hit of the new round
+        Assert.Equal(new[] { "1_2", "1_2", "1_2", "1_2", "2_2" }, HitInARow(5, new List<float>()));
         Host.Run(1.1f);
-        Assert.Equal(5 * hit.Count + "/100", scoreLabel.text);
+        Assert.Equal("25/100", scoreLabel.text);
     }
 
     [Fact]
@@ -190,6 +177,26 @@ public class TrainningTests : GameTest, IDisposable
         Host.Step();
         Assert.False(Input.multiTouchEnabled);
         Assert.Equal("Map", SceneManager.GetActiveScene().name);
+    }
+
+    /// <summary>Hits balls as they show until that many are hit; returns the dance stage after each hit,
+    /// and adds the times at which balls were live to spawns.</summary>
+    List<string> HitInARow(int count, List<float> spawns)
+    {
+        List<string> stages = new List<string>();
+        for (float end = Time.time + 30f; stages.Count < count && Time.time < end;)
+        {
+            Host.Step();
+            List<Ball> live = LiveBalls();
+            if (live.Count > 0) spawns.Add(Time.time);
+            foreach (Ball b in live)
+                if (stages.Count < count)
+                {
+                    TapBall(b);
+                    stages.Add(Dance().Substring("meangirl_lead_dancestage".Length));
+                }
+        }
+        return stages;
     }
 
     /// <summary>Level 3, every ball hit as it shows, until the score reaches 100; then what is in flight lands.</summary>
