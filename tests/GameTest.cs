@@ -3,6 +3,7 @@ using System.IO;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
+using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -43,6 +44,12 @@ public abstract class GameTest
     protected static void Click(Component c)
     {
         ((IPointerClickHandler)c).OnPointerClick(new PointerEventData(null));
+    }
+
+    /// <summary>A player's click on the control at that path under an object (a popup's button).</summary>
+    protected static void Click(Component parent, string path)
+    {
+        Click(parent.transform.Find(path).GetComponent<Selectable>());
     }
 
     /// <summary>Whether the game's AudioManager is playing the clip of that name.</summary>

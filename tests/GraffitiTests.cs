@@ -293,7 +293,7 @@ public class GraffitiTests : GameTest, IDisposable
         RoleJfController levelUp = GameObject.FindGameObjectWithTag("PopCanvas").GetComponentInChildren<RoleJfController>();
         Host.Run(1f);
         Assert.InRange(PlayerPrefs.GetInt("StyleExe"), 10, 49);
-        levelUp.OnClickClose();
+        Click(levelUp, "Container/BtnClose");
         while (SceneManager.GetActiveScene().name != "Map" && Time.time < 60) Host.Step();
         Assert.Equal("Map", SceneManager.GetActiveScene().name);
         MapEventSystem();

@@ -39,14 +39,6 @@ public class IapRateAdTests : GameTest
         return icon;
     }
 
-    /// <summary>Wires a popup button to its handler, as the inspector does.</summary>
-    static Button Wire(IapPopUp pop, string name, UnityAction handler)
-    {
-        Button button = pop.transform.Find("Container/" + name).GetComponent<Button>();
-        button.onClick.AddListener(handler);
-        return button;
-    }
-
     static void Press(Button button)
     {
         button.OnPointerClick(new PointerEventData(null));
@@ -68,11 +60,8 @@ public class IapRateAdTests : GameTest
         icon.OnPointerClick(new PointerEventData(null));
         Host.Run(2f);
         IapPopUp pop = canvas.GetComponentInChildren<IapPopUp>();
-        Button full = Wire(pop, "BtnFullVersion", pop.OnClickGetFullVersion);
-        Button content = Wire(pop, "BtnAllContent", pop.OnClickGetAllContent);
-        Button level = Wire(pop, "BtnAllLevel", pop.OnClickGetAllLevel);
-        Button noAds = Wire(pop, "BtnNoAds", pop.OnClickGetNoAds);
-        Button restore = Wire(pop, "BtnRestore", pop.OnClickRestore);
+        Button full = pop.btnFullVersion, content = pop.btnAllContent, level = pop.btnAllLevel;
+        Button noAds = pop.btnNoAds, restore = pop.btnRestore;
 
         Press(full);
         Assert.Equal("Network is NOT available.", Plugin.internalSDk.alerts[^1]);
@@ -125,7 +114,7 @@ public class IapRateAdTests : GameTest
         Host.Run(2f);
         IapPopUp pop = canvas.GetComponentInChildren<IapPopUp>();
         Assert.Equal("MiniIapPopup(Clone)", pop.name);
-        Button video = Wire(pop, "BtnVideo", pop.OnClickVideo);
+        Button video = pop.btnVideo;
 
         Press(video);
         Assert.StartsWith("The rewarding ads is not avaliable", Plugin.internalSDk.alerts[^1]);
@@ -182,7 +171,7 @@ public class IapRateAdTests : GameTest
         Transform shop = new GameObject("ShopCanvas", typeof(RectTransform)).transform;
         RateUsPopUp rate = OpenRateUs(shop);
         Assert.Equal(0.9f, rate.transform.Find("Container").localScale.x, 3);
-        rate.OnClickRateUs();
+        Click(rate, "Container/BtnRateUs");
         Assert.Equal(1, PlayerPrefs.GetInt("rate_us"));
         Assert.Equal(1, Plugin.internalSDk.rateCalls);
         Host.Run(2f);
@@ -199,12 +188,12 @@ public class IapRateAdTests : GameTest
         foreach (bool yes in new[] { false, true })
         {
             RateUsPopUp rate = OpenRateUs(shop);
-            rate.OnClickWhy();
+            Click(rate, "Container/BtnWhy");
             Host.Run(0.6f);
             Assert.True(rate == null);
             ConfirmPopUpController second = shop.GetComponentInChildren<ConfirmPopUpController>();
             Assert.StartsWith("Your suggestion", second.txtInfo.text);
-            if (yes) second.OnClickYES(); else second.OnClickNO();
+            Click(second, yes ? "Content/BtnYes" : "Content/BtnNo");
             Host.Run(1.5f);
             Assert.True(second == null);
             Assert.Equal(yes ? 1 : 0, PlayerPrefs.GetInt("rate_us"));

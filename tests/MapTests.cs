@@ -308,30 +308,30 @@ public class MapTests : GameTest, IDisposable
         Assert.Equal("等级.1", info.FloorTxt.text);
         Assert.Same(map.roleImg.sprite, info.roleImg.sprite);
 
-        info.OnOpenName();
+        Click(info, "Container/BtnName");
         Host.Run(1f);
         NameController rename = Object.FindObjectOfType<NameController>();
         Assert.Equal("请输入名字...", rename.txt.transform.parent.Find("Placeholder").GetComponent<Text>().text);
-        rename.txt.text = "Lily";
-        rename.OnYesClick();
+        rename.GetComponentInChildren<InputField>().text = "Lily";
+        Click(rename, "Container/BtnYes");
         Assert.Equal("Lily", PlayerPrefs.GetString("RoleName"));
         Assert.Equal("Lily", map.roleName.text);
         Assert.Equal("Lily", info.nameTxt.text);
         Host.Run(1f);
         Assert.Null(Object.FindObjectOfType<NameController>());
 
-        info.OnOpenCountry();
+        Click(info, "Container/BtnCountry");
         Host.Run(1f);
         CountryController country = Object.FindObjectOfType<CountryController>();
         Assert.False(GameManager.Instance.canDrag);
-        country.OnCountrySelect(country.transform.Find("Container/Country_2").gameObject);
+        Click(country, "Container/Country_2");
         Assert.Equal(2, PlayerPrefs.GetInt("RoleCountry"));
         Assert.Equal("gq4", info.countryImg.sprite.name);
         Host.Run(1f);
         Assert.Null(Object.FindObjectOfType<CountryController>());
 
         GameManager.Instance.canDrag = false;
-        info.OnClickClose();
+        Click(info, "Container/BtnClose");
         Host.Run(1f);
         Assert.Null(Object.FindObjectOfType<RoleInfoController>());
         Assert.True(GameManager.Instance.canDrag);
@@ -346,8 +346,8 @@ public class MapTests : GameTest, IDisposable
         NameController rename = NameController.CreateAlert();
         rename.Show();
         Host.Run(1f);
-        rename.txt.text = "";
-        rename.OnYesClick();
+        rename.GetComponentInChildren<InputField>().text = "";
+        Click(rename, "Container/BtnYes");
         Host.Run(1f);
         Assert.Equal("", PlayerPrefs.GetString("RoleName", "x"));
         Assert.Equal("", map.roleName.text);
@@ -381,7 +381,7 @@ public class MapTests : GameTest, IDisposable
         Assert.Equal(exe / 100f, jf.fitnessBar.progress, 0.02);
         Assert.False(PlayerPrefs.HasKey("StyleExe"));
 
-        jf.OnClickClose();
+        Click(jf, "Container/BtnClose");
         Host.Run(1.5f);
         Assert.NotEqual("Map", SceneManager.GetActiveScene().name);
         NextScene("Map");
@@ -410,7 +410,7 @@ public class MapTests : GameTest, IDisposable
         Assert.Equal(rest / 100f, jf.floorBar.progress, 0.02);
         Assert.True(jf.FloorTxt.GetComponent<ParticleSystem>().isPlaying);
 
-        jf.OnClickClose();
+        Click(jf, "Container/BtnClose");
         Host.Run(0.7f);
         Assert.True(closed);
         Assert.False(jf);
@@ -429,7 +429,7 @@ public class MapTests : GameTest, IDisposable
         Assert.True(ranking.enabled);
         Assert.False(GameManager.Instance.canDrag);
 
-        ranking.OnClickClose();
+        Click(ranking, "Container/BtnClose");
         Host.Run(1f);
         Assert.Null(Object.FindObjectOfType<RankingController>());
         Assert.True(GameManager.Instance.canDrag);
@@ -462,7 +462,7 @@ public class MapTests : GameTest, IDisposable
         Assert.False(videos.img1.transform.Find("txt").gameObject.activeSelf);
         Assert.Equal(1, videos.img1.sprite.texture.width);
 
-        videos.PlayVideo1();
+        Click(videos, "Container/Play1");
         Assert.False(videos.playBtn2.gameObject.activeSelf);
         List<int> shown = new List<int>();
         for (int i = 0; i < 120; i++)
@@ -474,11 +474,11 @@ public class MapTests : GameTest, IDisposable
         Assert.Equal(new[] { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 1 }, shown);
         Assert.True(videos.playBtn1.gameObject.activeSelf);
 
-        videos.DeleteVideo1();
+        Click(videos, "Container/Delete1");
         Assert.Empty(Directory.GetFiles(take0));
         Assert.False(videos.playBtn1.gameObject.activeSelf);
         Assert.True(videos.img1.transform.Find("txt").gameObject.activeSelf);
-        videos.PlayVideo2();
+        Click(videos, "Container/Play2");
         Host.Run(2f);
         Assert.True(videos.playBtn2.gameObject.activeSelf);
         Assert.False(videos.playBtn1.gameObject.activeSelf);

@@ -73,7 +73,7 @@ public class PhotoShareAndComponentTests : GameTest, IDisposable
 	{
 		Host.Run(2f);
 		PluginManager.netAvailable = PluginManager.Instance.rewardAdReady = true;
-		IapPopUp.Instance.OnClickVideo();
+		Click(IapPopUp.Instance.btnVideo);
 		PluginManager.Instance.FinishAd(true);
 		PluginManager.netAvailable = false;
 		Host.Run(2f);

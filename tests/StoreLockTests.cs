@@ -174,6 +174,12 @@ public class StoreLockTests : GameTest
         Host.Run(0.6f);
         Assert.True(events.enabled);
         MiniStoreUI store = canvasLock.GetComponentInChildren<MiniStoreUI>();
+        Press(store, "Container/BtnClose");
+        Host.Run(1f);
+        Assert.True(store == null);
+        Press(shopLock);
+        Host.Run(0.6f);
+        store = canvasLock.GetComponentInChildren<MiniStoreUI>();
         Assert.NotNull(store);
         Assert.False(game.Started);
 

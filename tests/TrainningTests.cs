@@ -157,7 +157,7 @@ public class TrainningTests : GameTest, IDisposable
         Assert.InRange(PlayerPrefs.GetInt("FitnessExe"), 10, 49);
         Assert.False(PlayerPrefs.HasKey("StyleExe"));
 
-        popup.OnClickClose();
+        Click(popup, "Container/BtnClose");
         RunUntil(() => SceneManager.GetActiveScene().name == "Map", 2f);
         Assert.Equal("Map", SceneManager.GetActiveScene().name);
         new GameObject("EventSystem").AddComponent<EventSystem>();

@@ -1,9 +1,11 @@
 // Stand-in for Unity's Instantiate (internal): copies a whole hierarchy with its components and their
-// serialized field values, re-pointing references inside the copy, then runs Awake/OnEnable.
+// serialized field values (events: their persistent calls only), re-pointing references inside the
+// copy, then runs Awake/OnEnable.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
+using UnityEngine.Events;
 
 namespace UnityEngine.StandIn
 {
@@ -111,12 +113,28 @@ namespace UnityEngine.StandIn
                 {
                     if (!IsStub(t) && !IsSerialized(f)) continue;
                     object v = f.GetValue(src);
+                    if (v is UnityEventBase e) CopyCalls(e, f, dst, map);
                     if (IsEvent(f.FieldType) || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
                     f.SetValue(dst, CloneValue(v, map, IsStub(t)));
                 }
         }
 
-        static bool IsEvent(Type t)
+        /// <summary>Gives the copy's event the persistent calls of the original (not its runtime listeners), re-pointed into the copy.</summary>
+        static void CopyCalls(UnityEventBase src, FieldInfo f, object dst, Dictionary<Object, Object> map)
+        {
+            if (src.m_PersistentCalls.Count == 0) return;
+            UnityEventBase copy = (UnityEventBase)f.GetValue(dst);
+            if (copy == null) f.SetValue(dst, copy = (UnityEventBase)Activator.CreateInstance(src.GetType(), true));
+            foreach (UnityEventBase.PersistentCall c in src.m_PersistentCalls)
+                copy.m_PersistentCalls.Add(new UnityEventBase.PersistentCall
+                {
+                    target = (Object)CloneValue(c.target, map, true),
+                    method = c.method,
+                    arguments = (object[])CloneValue(c.arguments, map, true)
+                });
+        }
+
+                static bool IsEvent(Type t)
         {
             for (; t != null; t = t.BaseType) if (t.Namespace == "UnityEngine.Events") return true;
             return false;

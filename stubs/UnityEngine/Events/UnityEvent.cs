@@ -1,14 +1,25 @@
 // Stand-in for Unity's UnityEventBase, UnityEvent and UnityEvent<T0> (UnityEngine.Events): runtime
-// listeners only (no persistent, inspector-set calls). As in Unity, Invoke runs a snapshot of the
-// listeners, and skips a listener whose target is a destroyed UnityEngine.Object.
+// listeners, and the persistent calls a prefab saves (a target object, a public method and its
+// argument, if it takes one), which Instantiate copies with the target re-pointed into the copy and
+// RemoveAllListeners keeps. Invoke runs a snapshot of the runtime listeners, then the persistent
+// calls, and as in Unity skips a call whose target is a destroyed UnityEngine.Object.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace UnityEngine.Events
 {
     public abstract class UnityEventBase
     {
+        internal sealed class PersistentCall
+        {
+            internal Object target;
+            internal MethodInfo method;
+            internal object[] arguments;
+        }
+
         readonly List<Delegate> m_Calls = new List<Delegate>();
+        internal readonly List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
 
         internal void Add(Delegate call)
         {
@@ -26,6 +37,12 @@ namespace UnityEngine.Events
                 if (!(c.Target is Object o) || o != null) yield return c;
         }
 
+        internal void InvokePersistent()
+        {
+            foreach (PersistentCall c in m_PersistentCalls.ToArray())
+                if (c.target != null) c.method.Invoke(c.target, BindingFlags.DoNotWrapExceptions, null, c.arguments, null);
+        }
+
         public void RemoveAllListeners()
         {
             m_Calls.Clear();
@@ -41,6 +58,7 @@ namespace UnityEngine.Events
         public void Invoke()
         {
             foreach (Delegate d in Calls()) ((UnityAction)d)();
+            InvokePersistent();
         }
     }
 
@@ -53,6 +71,7 @@ namespace UnityEngine.Events
         public void Invoke(T0 arg0)
         {
             foreach (Delegate d in Calls()) ((UnityAction<T0>)d)(arg0);
+            InvokePersistent();
         }
     }
 }
