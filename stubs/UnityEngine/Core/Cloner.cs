@@ -134,7 +134,7 @@ namespace UnityEngine.StandIn
                 });
         }
 
-                static bool IsEvent(Type t)
+        static bool IsEvent(Type t)
         {
             for (; t != null; t = t.BaseType) if (t.Namespace == "UnityEngine.Events") return true;
             return false;
