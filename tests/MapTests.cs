@@ -486,13 +486,13 @@ public class MapTests : GameTest, IDisposable
 
         // a take of at most 10 frames is not listed, and the end of a play does not offer it either
         WriteTake(0, 10);
-        videos.GetComponent<VideoShowController>().OnClickClose();
+        Click(videos, "Container/BtnClose");
         Host.Run(1f);
         map.OnVideo(map.btnVideo);
         Host.Run(1f);
         videos = Object.FindObjectOfType<VideoShowSAnimation>();
         Assert.True(videos.img1.transform.Find("txt").gameObject.activeSelf);
-        videos.PlayVideo2();
+        Click(videos, "Container/Play2");
         Host.Run(2f);
         Assert.True(videos.playBtn2.gameObject.activeSelf);
         Assert.False(videos.playBtn1.gameObject.activeSelf);
