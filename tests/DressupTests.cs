@@ -8,7 +8,7 @@ using Xunit;
 public class DressupTests : GameTest
 {
     static readonly string[] SlotNames = { "body_1", "forearm_l", "forearm_r", "arm_l", "arm_r", "face_front",
-        "shoes_l_1", "shoes_l_2", "shoes_l_3", "shoes_r_1", "shoes_r_2", "shoes_r_3" };
+        "shoes_l_1", "shoes_l_2", "shoes_l_3", "shoes_r_1", "shoes_r_2", "shoes_r_3", "foreleg_l", "lace_r_3" };
     Transform slots;
 
     public DressupTests()
@@ -64,6 +64,12 @@ public class DressupTests : GameTest
         player.Dress("deco", 3);
         Assert.Equal(new[] { "blank", "d0" }, Pieces("forearm_r/forearm_r"));
         Assert.Equal(new[] { "d3.2", "d0", "d0" }, Pieces("face_front/face_half"));
+        player.Dress("deco", 2);
+        Assert.Equal(new[] { "d0.2", "d2", "d2" }, Pieces("face_front/face_half"));
+        player.Dress("pants", 2);
+        Assert.Equal("foreleg_l_02", Shown("foreleg_l"));
+        player.Dress("pants", 0);
+        Assert.Equal("lace_r_3_12", Shown("lace_r_3"));
 
         player.Dress("coat", 3);
         Assert.Equal(new[] { "coat_body_03" }, Pieces("body_1/body_1"));
@@ -71,12 +77,14 @@ public class DressupTests : GameTest
         Assert.Equal(new[] { "coat_forearm_r_03", "d0" }, Pieces("forearm_r/forearm_r"));
         Assert.Equal(new[] { "coat_arm_l_03" }, Pieces("arm_l/arm_l"));
         Assert.Equal(new[] { "coat_arm_r_03" }, Pieces("arm_r/arm_r"));
+        player.Dress("coat", 0);
+        Assert.Equal(new[] { "coat_arm_r_00" }, Pieces("arm_r/arm_r"));
 
         player.Dress("body", 0);
         Host.Step();
         Assert.Equal("body_12", Shown("body_1"));
         Assert.True(body2 == null);
-        Assert.Equal(5, Object.FindObjectsOfType<Particle2DSystem>().Length);
+        Assert.Equal(9, Object.FindObjectsOfType<Particle2DSystem>().Length);
         Assert.Empty(Debug.errors);
     }
 
@@ -105,6 +113,8 @@ public class DressupTests : GameTest
         Assert.Equal(new[] { "shoes_1_r_02", "shoes_3_r_02", "shoes_2_r_02" }, new[] { Shown("shoes_r_1"), Shown("shoes_r_2"), Shown("shoes_r_3") });
         Particle2DSystem sparkle = Assert.Single(Object.FindObjectsOfType<Particle2DSystem>());
         Assert.Equal(slots.Find("shoes_l_1"), sparkle.transform.parent);
+        player.Dress("shoes", 0);
+        Assert.Equal(new[] { "shoes_1_12", "shoes_3_r_12" }, new[] { Shown("shoes_l_1"), Shown("shoes_r_2") });
     }
 
     /// <summary>The DressUp scene's character: an armature with the slots the code finds ("slots/X/X"

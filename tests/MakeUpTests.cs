@@ -217,6 +217,8 @@ public class MakeUpTests : GameTest
         Pick(2);
         Assert.Equal("pupil_02", Slot("pupils").sprite.texture.name);
         Assert.True(Object.FindObjectOfType<Particle2DSystem>().isPlaying);
+        Pick(0);
+        Assert.Equal("pupil_00", Slot("pupils").sprite.texture.name);
 
         Ok();
         OpenCategory("hair");

@@ -199,6 +199,11 @@ public class MatchTests : GameTest
             Assert.Equal(3, items.childCount);
             Assert.NotNull(items.GetChild(1).Find("[LOCK]"));
             Pick(items.GetChild(1));
+            if (cat == "side")
+            {
+                Pick(items.GetChild(0));
+                Assert.Equal("side_01", stage.side.GetComponent<SpriteRenderer>().sprite.texture.name);
+            }
             if (cat == "light")
             {
                 Pick(items.GetChild(0));
@@ -297,6 +302,8 @@ public class MatchTests : GameTest
         Assert.NotNull(items.GetChild(1).Find("[LOCK]"));
         Pick(items.GetChild(0));
         Assert.True(Playing("CHEERS1"));
+        Pick(items.GetChild(2));
+        Assert.True(Playing("CHEERS3") && !Playing("CHEERS1"));
         Pick(player.sortParent.Find("particle"));
         Host.Run(3f);
         Pick(items.GetChild(0));
