@@ -2,7 +2,6 @@ using System;
 using Plugin_Ext;
 using UnityEngine;
 using UnityEngine.Events;
-using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
@@ -39,11 +38,6 @@ public class IapRateAdTests : GameTest
         return icon;
     }
 
-    static void Press(Button button)
-    {
-        button.OnPointerClick(new PointerEventData(null));
-    }
-
     static bool Greyed(Button button)
     {
         return !button.enabled && button.GetComponent<Image>().color.Equals(Color.gray);
@@ -57,21 +51,21 @@ public class IapRateAdTests : GameTest
         ToolIconButton levelIcon = Icon(canvas, ToolIconButton.LockType.Iap, "");
         levelIcon.iapShopType = IapPopUp.IapShopType.Full_Level;
         Host.Step();
-        icon.OnPointerClick(new PointerEventData(null));
+        Click(icon);
         Host.Run(2f);
         IapPopUp pop = canvas.GetComponentInChildren<IapPopUp>();
         Button full = pop.btnFullVersion, content = pop.btnAllContent, level = pop.btnAllLevel;
         Button noAds = pop.btnNoAds, restore = pop.btnRestore;
 
-        Press(full);
+        Click(full);
         Assert.Equal("Network is NOT available.", Plugin.internalSDk.alerts[^1]);
         Assert.Empty(Plugin.purchaseRequests);
         PluginManager.netAvailable = true;
-        Press(full);
-        Press(content);
-        Press(level);
-        Press(noAds);
-        Press(restore);
+        Click(full);
+        Click(content);
+        Click(level);
+        Click(noAds);
+        Click(restore);
         Assert.Equal(new[] { "full_version", "all_content", "all_level", "no_ads" }, Plugin.purchaseRequests);
         Assert.Equal(1, Plugin.restoreRequests);
         Assert.False(Unlocks.GetUnlockAllContent());
@@ -95,7 +89,7 @@ public class IapRateAdTests : GameTest
         Assert.True(Plugin.IsAdRemovedByIAP);
         Assert.True(Unlocks.GetUnlockFullVersion());
         Assert.True(Greyed(level) && Greyed(noAds) && Greyed(full));
-        Press(restore);
+        Click(restore);
         Assert.Equal("You've already purchased all items.", Plugin.internalSDk.alerts[^1]);
         Assert.Equal(1, Plugin.restoreRequests);
         Messenger.RemoveListener("EVENT_UNLOCK_CONTENT", onContent);
@@ -110,18 +104,18 @@ public class IapRateAdTests : GameTest
         ToolIconButton icon = Icon(canvas, ToolIconButton.LockType.Video, "side_icon_3");
         Host.Step();
         Assert.NotNull(icon.transform.Find("lockImg"));
-        icon.OnPointerClick(new PointerEventData(null));
+        Click(icon);
         Host.Run(2f);
         IapPopUp pop = canvas.GetComponentInChildren<IapPopUp>();
         Assert.Equal("MiniIapPopup(Clone)", pop.name);
         Button video = pop.btnVideo;
 
-        Press(video);
+        Click(video);
         Assert.StartsWith("The rewarding ads is not avaliable", Plugin.internalSDk.alerts[^1]);
         PluginManager.netAvailable = true;
-        Press(video);
+        Click(video);
         Plugin.rewardAdReady = true;
-        Press(video);
+        Click(video);
         Assert.Equal(0f, AudioManager.Instance.volume);
         Plugin.FinishAd(false);
         Assert.Equal(1f, AudioManager.Instance.volume);
@@ -129,7 +123,7 @@ public class IapRateAdTests : GameTest
         Assert.True(pop != null);
         Assert.False(PlayerPrefs.HasKey("side_icon_3"));
 
-        Press(video);
+        Click(video);
         Plugin.FinishAd(true);
         Host.Run(2f);
         Assert.True(pop == null);

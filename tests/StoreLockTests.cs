@@ -34,10 +34,9 @@ public class StoreLockTests : GameTest
         return new GameObject(name, typeof(RectTransform)).transform;
     }
 
-    static void Press(Component c, string path = null)
+    static void Press(Component c)
     {
-        Transform t = path == null ? c.transform : c.transform.Find(path);
-        t.GetComponent<Button>().OnPointerClick(new PointerEventData(null));
+        Click(c.GetComponent<Button>());
     }
 
     static bool Locked(Component item)
@@ -100,7 +99,7 @@ public class StoreLockTests : GameTest
         Assert.False(Iap.CheckRights(eGraffiti, 1));
         Assert.Null(shop.GetComponentInChildren<MiniStoreUI>());
 
-        brow.GetComponent<Toggle>().OnPointerClick(new PointerEventData(null));
+        Click(brow.GetComponent<Toggle>());
         Host.Step();
         Assert.NotNull(shop.GetComponentInChildren<MiniStoreUI>());
         Assert.True(Locked(brow));
@@ -139,7 +138,7 @@ public class StoreLockTests : GameTest
             Host.Step();
             MiniStoreUI store = pop.GetComponentInChildren<MiniStoreUI>();
             Assert.False(store.transform.Find("Container/BtnBuyTools").gameObject.activeSelf);
-            Press(store, "Container/BtnClose");
+            Click(store, "Container/BtnClose");
             Host.Run(0.6f);
         }
 
@@ -174,7 +173,7 @@ public class StoreLockTests : GameTest
         Host.Run(0.6f);
         Assert.True(events.enabled);
         MiniStoreUI store = canvasLock.GetComponentInChildren<MiniStoreUI>();
-        Press(store, "Container/BtnClose");
+        Click(store, "Container/BtnClose");
         Host.Run(1f);
         Assert.True(store == null);
         Press(shopLock);
@@ -229,22 +228,22 @@ public class StoreLockTests : GameTest
         Assert.False(mini.transform.Find("Container/BtnRestore").gameObject.activeSelf);
         Assert.False(DragAndScale.usefull);
 
-        Press(mini, "Container/BtnBuyFull");
-        Press(mini, "Container/BtnBuyTools");
-        Press(mini, "Container/BtnBuyDeco");
+        Click(mini, "Container/BtnBuyFull");
+        Click(mini, "Container/BtnBuyTools");
+        Click(mini, "Container/BtnBuyDeco");
         Assert.True(Buying("IAPID_ALL") && Buying("IAPID_FOODS") && Buying("IAPID_ITEMS"));
         Host.Run(1f);
         Assert.True(mini != null);
         Assert.False(Iap.CheckRights(eGraffiti, 1));
 
-        Press(mini, "Container/BtnMainShop");
+        Click(mini, "Container/BtnMainShop");
         Assert.Contains("out", mini.GetComponent<Animator>().triggers);
         Host.Run(0.6f);
         Assert.True(mini == null);
         MainStoreUI main = Assert.Single(shop.GetComponentsInChildren<MainStoreUI>());
         Assert.False(main.transform.Find("Container/BtnNoADs").gameObject.activeSelf);
 
-        Press(main, "Container/BtnClose");
+        Click(main, "Container/BtnClose");
         Host.Run(0.6f);
         Assert.True(main == null);
         Assert.True(DragAndScale.usefull);
@@ -258,7 +257,7 @@ public class StoreLockTests : GameTest
         Assert.Equal(Vector3.zero, main.transform.Find("Container").localScale);
         Host.Run(1f);
         Assert.Equal(0.9f, main.transform.Find("Container").localScale.x, 3);
-        Press(main, "Container/BtnBuyDeco");
+        Click(main, "Container/BtnBuyDeco");
         Assert.Empty(AndroidJavaObject.calls);
         Assert.Equal("你已购买该礼包", Plugin.internalSDk.toasts[^1]);
         Assert.Empty(Debug.errors);
@@ -276,7 +275,7 @@ public class StoreLockTests : GameTest
             if (Iap.CheckRights(eMakeupMouth, 3)) applied.Add(go); else item.clicked = true;
         };
         Host.Step();
-        item.GetComponent<Toggle>().OnPointerClick(new PointerEventData(null));
+        Click(item.GetComponent<Toggle>());
         Host.Step();
         MiniStoreUI store = shop.GetComponentInChildren<MiniStoreUI>();
         Assert.Empty(applied);
@@ -284,7 +283,7 @@ public class StoreLockTests : GameTest
         // the store's free button, once shown, plays a rewarded ad
         store.transform.Find("Container/BtnGetitFree").gameObject.SetActive(true);
         Plugin.rewardAdReady = true;
-        Press(store, "Container/BtnGetitFree");
+        Click(store, "Container/BtnGetitFree");
         Plugin.FinishAd(true);
         Host.Step();
         Assert.Empty(Debug.errors);

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
@@ -141,7 +140,7 @@ public class StoryTests : GameTest
     void Skip(StoryBase s)
     {
         Button btn = s.ui.GetComponentInChildren<Button>();
-        btn.OnPointerClick(new PointerEventData(null));
+        Click(btn);
         Assert.False(btn.interactable);
     }
 
