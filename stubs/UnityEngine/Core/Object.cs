@@ -1,6 +1,8 @@
 // Stand-in for Unity's UnityEngine.Object: a destroyed object compares equal to null and converts
 // to false; Destroy takes effect at the end of the frame, DestroyImmediate at once; Instantiate copies
-// a whole hierarchy with its components (see Cloner.cs).
+// a whole hierarchy with its components (see Cloner.cs). An asset that Resources loaded (texture,
+// sprite, clip, material, text) is not destroyed unless DestroyImmediate allows destroying assets:
+// Unity logs an error and keeps it.
 using System;
 using System.Collections.Generic;
 using UnityEngine.StandIn;
@@ -13,6 +15,7 @@ namespace UnityEngine
         readonly int m_id = ++s_nextId;
         string m_name = "";
         internal bool m_destroyed;
+        internal bool m_loadedAsset;
 
         public string name { get { return GetName(); } set { SetName(value); } }
         internal virtual string GetName() { return m_name; }
@@ -33,9 +36,14 @@ namespace UnityEngine
         public static implicit operator bool(Object o) { return !IsNull(o); }
 
         public static void Destroy(Object obj) { Destroy(obj, 0f); }
-        public static void Destroy(Object obj, float t) { if (!IsNull(obj)) Engine.QueueDestroy(obj, t); }
+        public static void Destroy(Object obj, float t) { if (!IsNull(obj) && !RefusedAsset(obj)) Engine.QueueDestroy(obj, t); }
         public static void DestroyImmediate(Object obj) { DestroyImmediate(obj, false); }
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { if (!IsNull(obj)) Engine.DestroyNow(obj); }
+        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { if (!IsNull(obj) && (allowDestroyingAssets || !RefusedAsset(obj))) Engine.DestroyNow(obj); }
+        static bool RefusedAsset(Object obj)
+        {
+            if (obj.m_loadedAsset) Debug.LogError("Destroying assets is not permitted to avoid data loss.");
+            return obj.m_loadedAsset;
+        }
         public static void DestroyObject(Object obj) { Destroy(obj, 0f); }
         public static void DestroyObject(Object obj, float t) { Destroy(obj, t); }
         public static void DontDestroyOnLoad(Object target) { Engine.DontDestroyOnLoad(target); }
@@ -43,6 +51,7 @@ namespace UnityEngine
         internal virtual Object CloneAsset()
         {
             Object copy = (Object)MemberwiseClone();
+            copy.m_loadedAsset = false;
             typeof(Object).GetField("m_id", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(copy, ++s_nextId);
             return copy;
         }
