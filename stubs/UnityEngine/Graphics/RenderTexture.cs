@@ -10,5 +10,8 @@ namespace UnityEngine
         {
             Allocate(width, height);
         }
+
+        /// <summary>Frees what the texture holds on the graphics card: here nothing.</summary>
+        public void Release() { }
     }
 }
