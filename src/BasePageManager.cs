@@ -237,6 +237,7 @@ public class BasePageManager : MonoBehaviour {
     /// </summary>
     protected virtual void PreLoadComplete(){
         Debug.Log ("=> PreLoadComplete");
+        m_preLoaded = true;
         if (bgMusic) {
             AudioManager.Instance.PlayBgMusic (bgMusic, true);
         }
@@ -257,11 +258,12 @@ public class BasePageManager : MonoBehaviour {
     }
 
     public void DestroyLoaded(){
+        RemoveResourcesAssets (preLoadTextures, loadedSprite, loadedTexture2D);
         foreach (var sprite in loadedSprite.Values) {
             if (sprite != null) {
                 // Only sprites that cover their whole texture are destroyed here, which is how
                 // sprites made from a single file are identified. Sprites cut from a sheet are
-                // left alone, and their shared texture is freed in the loop below.
+                // left alone, like the sheet's texture, which Resources loaded.
                 if (sprite.textureRect.width == sprite.texture.width && sprite.textureRect.height == sprite.texture.height) {
                     DestroyImmediate (sprite);
                 }
@@ -277,6 +279,7 @@ public class BasePageManager : MonoBehaviour {
     }
 
     public void DestroyCached(){
+        RemoveResourcesAssets (preLoadTextures, cachedSprite, cachedTexture2D);
         foreach (var sprite in cachedSprite.Values) {
             if (sprite != null) {
                 if (sprite.textureRect.width == sprite.texture.width && sprite.textureRect.height == sprite.texture.height) {
@@ -291,5 +294,26 @@ public class BasePageManager : MonoBehaviour {
         }
         cachedSprite.Clear ();
         cachedTexture2D.Clear ();
+    }
+
+    /// <summary>
+    /// Takes out of the stores what the Resources entries of assets put there: those are the
+    /// project's own assets, which Unity refuses to destroy and frees itself once unused. What is
+    /// left was made from packaged files, for the caller to destroy.
+    /// </summary>
+    public static void RemoveResourcesAssets(Asset[] assets, Dictionary<string,Sprite> sprites, Dictionary<string,Texture2D> textures){
+        if (assets == null)
+            return;
+        foreach (var asset in assets) {
+            if (asset.folder == AssetPath.Resources) {
+                sprites.Remove (asset.path);
+                textures.Remove (asset.path);
+                if (asset.type == AssetType.Sprites) {
+                    foreach (var sprite in Resources.LoadAll<Sprite> (asset.path)) {
+                        sprites.Remove (asset.path + "/" + sprite.name);
+                    }
+                }
+            }
+        }
     }
 }

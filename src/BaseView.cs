@@ -66,15 +66,15 @@ public class BaseView : MonoBehaviour {
                 break;
 
             // For a sheet, each sprite is keyed as "path/spriteName" and the shared texture as
-            // "path". An empty LoadAll result makes sprites[0] throw, which ends the coroutine
-            // before the counter is incremented.
+            // "path". An empty LoadAll result records nothing, and is still counted.
             case BasePageManager.AssetType.Sprites:
                 if (!loadedTexture2D.ContainsKey(asset.path)) {
                     var sprites = Resources.LoadAll<Sprite>(asset.path);
                     for (int i = 0; i < sprites.Length; i++) {
                         loadedSprite[asset.path + "/" + sprites[i].name] = sprites[i];
                     }
-                    loadedTexture2D[asset.path] = sprites[0].texture;
+                    if (sprites.Length > 0)
+                        loadedTexture2D[asset.path] = sprites[0].texture;
                 }
                 break;
             default:
@@ -154,11 +154,12 @@ public class BaseView : MonoBehaviour {
             OnPreloaded();
     }
     /// <summary>
-    /// Only sprites that cover their whole texture are destroyed, which are the ones built by
-    /// Sprite.Create above. Sub-sprites from a sheet are left, and their texture is freed through
-    /// loadedTexture2D.
+    /// What the Resources entries loaded belongs to the project and is left alive. Of the rest,
+    /// only sprites that cover their whole texture are destroyed, which are the ones built by
+    /// Sprite.Create above, and every texture.
     /// </summary>
     protected virtual void OnDestroy() {
+        BasePageManager.RemoveResourcesAssets(preLoadTextures, loadedSprite, loadedTexture2D);
         foreach (var item in loadedSprite.Values) {
             if (item != null) {
                 if (item.textureRect.width == item.texture.width

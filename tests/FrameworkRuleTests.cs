@@ -83,6 +83,45 @@ public class FrameworkRuleTests : GameTest
         Assert.Equal(0f, checker.Progress);
     }
 
+    /// <summary>Preload entries: a texture, a sprite and a sprite folder from Resources, a Resources
+    /// folder with no sprites, and a packaged picture.</summary>
+    internal static BasePageManager.Asset[] Preloads()
+    {
+        BasePageManager.AssetPath res = BasePageManager.AssetPath.Resources;
+        return new[]
+        {
+            new BasePageManager.Asset { path = "blank", folder = res, type = BasePageManager.AssetType.Texture2D },
+            new BasePageManager.Asset { path = "blank", folder = res, type = BasePageManager.AssetType.Sprite },
+            new BasePageManager.Asset { path = "hourglass", folder = res, type = BasePageManager.AssetType.Sprites },
+            new BasePageManager.Asset { path = "Music/Vo", folder = res, type = BasePageManager.AssetType.Sprites },
+            new BasePageManager.Asset { path = "game/Stage1/pupil_02.png", type = BasePageManager.AssetType.Sprite },
+        };
+    }
+
+    [Fact]
+    public void PagesAndViewsPreloadEveryEntryAndDestroyOnlyWhatTheyMade()
+    {
+        Texture2D blank = Resources.Load<Texture2D>("blank");
+        Sprite[] glass = Resources.LoadAll<Sprite>("hourglass");
+        BasePageManager page = new GameObject("page").AddComponent<BasePageManager>();
+        BaseView view = new GameObject("view").AddComponent<BaseView>();
+        page.preLoadTextures = view.preLoadTextures = Preloads();
+        page.StartPreLoad();
+        view.StartPreLoad();
+        Host.Run(0.5f);
+        Assert.True(page.preLoaded);
+        Assert.True(view.isPreloaded);
+        Texture2D made = view.loadedTexture2D["game/Stage1/pupil_02.png"];
+        Texture2D shared = BasePageManager.loadedTexture2D["game/Stage1/pupil_02.png"];
+
+        Object.Destroy(page.gameObject);
+        Object.Destroy(view.gameObject);
+        Host.Step();
+        Assert.False(made || shared);
+        Assert.True(blank && Resources.Load<Sprite>("blank") && glass[0] && glass[0].texture);
+        Assert.Empty(Debug.errors);
+    }
+
     static void Scribble(PaintCompleteChecker checker, Camera cam, float fromX, float toX)
     {
         for (float y = -1f; y <= 1f; y += 0.05f)
