@@ -134,9 +134,11 @@ public class BasePopUp : MonoBehaviour
                             // "UI/icons/star" for a sprite named star under "UI/icons".
                             loadedSprite[asset.path + "/" + sprites[i].name] = sprites[i];
                         }
-                        // Assumes LoadAll found at least one sprite; an empty result throws here
-                        // before m_loadIndex is counted.
-                        loadedTexture2D[asset.path] = sprites[0].texture;
+                        // A folder with no sprites records nothing, and is still counted below.
+                        if (sprites.Length > 0)
+                        {
+                            loadedTexture2D[asset.path] = sprites[0].texture;
+                        }
                     }
                     break;
                 default:
@@ -472,23 +474,26 @@ public class BasePopUp : MonoBehaviour
     /// </summary>
     protected virtual void OnDestroy()
     {
-        // Only sprites covering their whole texture are destroyed; sliced sprites from a Sprites
-        // folder share an atlas texture that is freed through loadedTexture2D instead.
+        // What the Resources entries loaded belongs to the project and is left alive; only what
+        // was made from packaged files is destroyed.
+        BasePageManager.RemoveResourcesAssets(preLoadTextures, loadedSprite, loadedTexture2D);
+        // Only sprites covering their whole texture are destroyed; sliced sprites share an atlas
+        // texture.
         foreach (Sprite item in loadedSprite.Values)
         {
             //切片的图片不要释放
             if (item != null)
                 if (item.textureRect.width == item.texture.width)
                     if (item.textureRect.height == item.texture.height)
-                        DestroyImmediate(item, true);
+                        DestroyImmediate(item);
         }
 
-        // Every cached texture is destroyed, including the atlas of a Sprites entry, so cached
-        // assets must not be used after this dialog is gone.
+        // Every texture left is destroyed, so those pictures must not be used after this dialog is
+        // gone.
         foreach (Texture2D item in loadedTexture2D.Values)
         {
             if (item != null)
-                DestroyImmediate(item, true);
+                DestroyImmediate(item);
         }
 
         loadedSprite.Clear();

@@ -105,9 +105,15 @@ public class IapRateAdTests : GameTest
         Host.Step();
         Assert.NotNull(icon.transform.Find("lockImg"));
         Click(icon);
-        Host.Run(2f);
         IapPopUp pop = canvas.GetComponentInChildren<IapPopUp>();
+        // preloads that count as loaded, the project's own assets left alive once it closes
+        pop.preLoadTextures = FrameworkRuleTests.Preloads();
+        Texture2D blank = Resources.Load<Texture2D>("blank");
+        Sprite glass = Resources.LoadAll<Sprite>("hourglass")[0];
+        Host.Run(2f);
         Assert.Equal("MiniIapPopup(Clone)", pop.name);
+        Assert.Equal(1f, pop.container.localScale.x, 3);
+        Texture2D made = pop.loadedTexture2D["game/Stage1/pupil_02.png"];
         Button video = pop.btnVideo;
 
         Click(video);
@@ -127,6 +133,8 @@ public class IapRateAdTests : GameTest
         Plugin.FinishAd(true);
         Host.Run(2f);
         Assert.True(pop == null);
+        Assert.False(made);
+        Assert.True(blank && Resources.Load<Sprite>("blank") && glass && glass.texture);
         Assert.Null(icon.transform.Find("lockImg"));
         long saved = long.Parse(PlayerPrefs.GetString("side_icon_3"));
         Assert.InRange(DateTime.Now.Ticks - saved, 0, TimeSpan.TicksPerMinute);
