@@ -366,9 +366,9 @@ public class BasePopUp : MonoBehaviour
 
             if (request.isDone)
             {
-                // The old texture is destroyed before the new one is assigned, even when the new
-                // load fails, which leaves the RawImage pointing at a destroyed texture.
-                if (sr && sr.texture)
+                // The old texture is destroyed only when a new one has loaded to replace it; a
+                // failed load leaves the RawImage as it was.
+                if (sr && sr.texture && (request.error == null || request.error.Length == 0))
                 {
                     DestroyImmediate(sr.texture, false);
                 }
