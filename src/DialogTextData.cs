@@ -33,7 +33,7 @@ public class DialogTextData : MonoBehaviour
                 string[] list = item.Split(';');
                 if (list.Length < 2)
                     continue;
-                dict.Add(list[0], list[1]);
+                dict[list[0]] = list[1];
             }
         }
         www.Dispose();
