@@ -5,6 +5,8 @@ public class ExitBox : MonoBehaviour {
 	public Transform bg;
 	public void Show(){
 		gameObject.SetActive (true);
+		// A close still shrinking is killed, so its end does not hide the box shown again.
+		bg.DOKill ();
 		bg.localScale = Vector3.zero;
 		// Starts from zero scale so that every Show pops in, even if a previous close left it
 		// partly scaled.
