@@ -13,6 +13,12 @@ public class BlockLayer : MonoBehaviour
         blocks.Add(this);
     }
 
+    // An overlay destroyed otherwise, as by a scene change, leaves the stack too.
+    void OnDestroy()
+    {
+        blocks.Remove(this);
+    }
+
     public static void Show(string name = "Prefabs/BlockLayer2")
     {
         Instantiate(Resources.Load<BlockLayer>(name));
