@@ -72,9 +72,6 @@ public class SerizalFrameAnimation : MonoBehaviour
                 if (interval > 0 && _count % interval == 0)
                 {
                     _count = 0;
-                    _img.overrideSprite = sprites[_curIndex];
-                    _img.SetNativeSize();
-                    _curIndex++;
                     if (_curIndex >= _imgCount)
                     {
                         if (isLoop)
@@ -83,11 +80,16 @@ public class SerizalFrameAnimation : MonoBehaviour
                         }
                         else
                         {
-                            // A non-looping run hides the GameObject after the last sprite.
+                            // A non-looping run hides the GameObject one step after its last
+                            // sprite was shown.
                             _isFinished = true;
                             _img.gameObject.SetActive(false);
+                            return;
                         }
                     }
+                    _img.overrideSprite = sprites[_curIndex];
+                    _img.SetNativeSize();
+                    _curIndex++;
                 }
 
                 _count++;

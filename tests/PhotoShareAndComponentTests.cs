@@ -423,7 +423,9 @@ public class PhotoShareAndComponentTests : GameTest, IDisposable
 		star.SetActive(true);
 		frames.Play();
 		Host.Run(0.05f);
-		Assert.Equal((frames.sprites[2], false), (img.overrideSprite, star.activeSelf));
+		Assert.Equal((frames.sprites[2], true), (img.overrideSprite, star.activeSelf));
+		Host.Step();
+		Assert.False(star.activeSelf);
 
 		var sw = Add<TextureSwitch>("mop");
 		var asset = sw.gameObject.AddComponent<DynamicAsset>();
