@@ -63,8 +63,9 @@ public class TextureSwitch : MonoBehaviour {
             {
                 if (isOneLoop)
                 {
-                    // One-loop mode stops on the last frame without resetting _nowFrame, so Play
-                    // again stops at once.
+                    // One-loop mode stops on the last frame; _nowFrame starts over so Play runs
+                    // the loop again.
+                    _nowFrame = 0;
                     Stop();
                     return;
                 }
