@@ -91,6 +91,8 @@ public class DropItem : MonoBehaviour {
                         {
                             OnDestory(gameObject);
                         }
+                        // A settle tween still running would go on setting the destroyed body.
+                        tweener.Kill();
                         Destroy(gameObject);
                     }
                 }
