@@ -31,6 +31,8 @@ public class MiniStoreUI : StoreUI
     private void OnMainShopBtn()
     {
         AudioManager.Instance.PlaySoundEffect(AudioPathManager.Instance.GetSoundPath("button_common.mp3"));
+        // One tap replaces the mini store; a second one before it is gone does nothing.
+        mainShopBtn.onClick.RemoveListener(OnMainShopBtn);
         animator.SetTrigger("out");
 
         // The delay of 0.5 seconds lets the out animation play before the mini store is replaced
