@@ -43,6 +43,12 @@ public class ReelAnimationUI : MonoBehaviour
 
     }
 
+    void OnDestroy()
+    {
+        // The copy made in Awake belongs to this component alone.
+        Destroy(mat);
+    }
+
     // Update is called once per frame
     void Update()
     {
