@@ -86,7 +86,8 @@ public class ScrollRectHelper : MonoBehaviour
 
     public void ScrollOffsetY(RectTransform rect, RectTransform content, float offsetY=0, float time = 1.5f)
     {
-        direction = new Vector2(0, 1f);
+        // Only the offset moves the content here, so a zero offset leaves it where it is.
+        direction = Vector2.zero;
 
         // Pivot and anchors are left as they are. Each frame adds a shrinking share of offsetY, so
         // the total distance depends on frame rate: about 45 times offsetY at 60 frames per second
