@@ -20,6 +20,7 @@ public class TapEat : MonoBehaviour {
     float lastCaculatePercentTime;
     float time = 0;
     bool playingSound = false;
+    bool measurePending = false;
     void Start () {
         // Dividing by the painter's x scale keeps the brush the same world size when the painter
         // object is scaled.
@@ -96,14 +97,16 @@ public class TapEat : MonoBehaviour {
             {
                 painter.EndDraw();
             }
+            measurePending = true;
+        }
 
-            // Measuring is throttled to at most once per 0.8 seconds of releases, since capturing
-            // the screen is costly.
-            if (Time.time - lastCaculatePercentTime > 0.8f)
-            {
-                lastCaculatePercentTime = Time.time;
-                caculatePercent();
-            }
+        // Measuring is throttled to at most once per 0.8 seconds, since capturing the screen is
+        // costly; a release inside that time is measured once it has passed.
+        if (measurePending && Time.time - lastCaculatePercentTime > 0.8f)
+        {
+            measurePending = false;
+            lastCaculatePercentTime = Time.time;
+            caculatePercent();
         }
     } 
 
