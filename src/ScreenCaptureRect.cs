@@ -32,6 +32,8 @@ public class ScreenCaptureRect : MonoBehaviour
     public Transform[] captureList;
 
     private bool scaleOnce = false;
+    // The newest capture; the next capture frees it unless the arrays still show it.
+    private Texture2D lastCapture;
     void Start()
     {
         // This replaces the list, so targets added through AddCaptureTarget before Start are
@@ -68,10 +70,10 @@ public class ScreenCaptureRect : MonoBehaviour
             // Only each root's layer is saved. On restore, every descendant gets its root's
             // original layer, not its own.
             _captureListLayer.Add(trans.gameObject.layer);
-            setLayer(trans, LayerMask.NameToLayer("ScreenShot"));
+            setLayer(trans, LayerMask.NameToLayer(screenShotLayer));
         }
 
-        // This must run between the two loops, so the targets sit on the ScreenShot layer while
+        // This must run between the two loops, so the targets sit on screenShotLayer while
         // the camera renders.
         Texture2D tex = Test();
 
@@ -187,12 +189,12 @@ public class ScreenCaptureRect : MonoBehaviour
 
         if (outPutSprites != null)
         {
-            Sprite sprite = Sprite.Create(captureTex, new Rect(0, 0, captureTex.width, captureTex.height), Vector2.one * 0.5f, 100);
             // Scales are multiplied only on the first capture after creation or
             // ClearAllCaptureTarget, so repeated captures don't compound them. The arrays also
             // receive the texture only then, while the single outputs get every new capture.
             if (scaleOnce==false)
             {
+                Sprite sprite = Sprite.Create(captureTex, new Rect(0, 0, captureTex.width, captureTex.height), Vector2.one * 0.5f, 100);
                 foreach (var render in outPutSprites)
                 {
                     render.sprite = sprite;
@@ -209,6 +211,11 @@ public class ScreenCaptureRect : MonoBehaviour
         if (outPutSprite != null)
         {
             Sprite sprite = Sprite.Create(captureTex, new Rect(0, 0, captureTex.width, captureTex.height), Vector2.one * 0.5f, 100);
+            // The sprite made of the previous capture goes with it.
+            if (lastCapture != null && outPutSprite.sprite != null && outPutSprite.sprite.texture == lastCapture)
+            {
+                GameObject.DestroyImmediate(outPutSprite.sprite);
+            }
             outPutSprite.sprite = sprite;
             if(scaleOnce == false)
             {
@@ -248,6 +255,13 @@ public class ScreenCaptureRect : MonoBehaviour
             }
         }
 
+        bool arraysShowLast = (outPutSprites != null && outPutSprites.Any(r => r.sprite != null && r.sprite.texture == lastCapture))
+            || (outPutPainters != null && outPutPainters.Any(p => p.sourceTexture == lastCapture));
+        if (lastCapture != null && !arraysShowLast)
+        {
+            GameObject.DestroyImmediate(lastCapture);
+        }
+        lastCapture = captureTex;
         scaleOnce = true;
         return captureTex;
     }
