@@ -30,6 +30,8 @@ public class Capturer : MonoBehaviour
         RenderTexture.active = renderTexture;
         texture = Capture();
         RenderTexture.active = null;
+        camera.targetTexture = null;
+        Destroy(renderTexture);
         return texture;
     }
 
