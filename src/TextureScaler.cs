@@ -10,7 +10,7 @@ public class TextureScaler
         Rect texR = new Rect(0, 0, width, height);
         // Leaves the new render texture active, so the ReadPixels below reads the scaled image
         // from it.
-        _gpu_scale(src, width, height, mode);
+        RenderTexture rtt = _gpu_scale(src, width, height, mode);
 
         //Get rendered data back as a new texture
         Texture2D ret = new Texture2D(width, height, TextureFormat.ARGB32, true);
@@ -18,6 +18,8 @@ public class TextureScaler
         // The read rectangle starts at the origin and is exactly the target size.
         ret.ReadPixels(texR, 0, 0, true);
         ret.Apply(true);
+        RenderTexture.active = null;
+        Object.DestroyImmediate(rtt);
         return ret;
     }
 
@@ -25,15 +27,17 @@ public class TextureScaler
     {
         Rect texR = new Rect(0, 0, width, height);
         // The result is read into the source texture itself, replacing its contents and size.
-        _gpu_scale(tex, width, height, mode);
+        RenderTexture rtt = _gpu_scale(tex, width, height, mode);
 
         // Update new texture
         tex.Resize(width, height);
         tex.ReadPixels(texR, 0, 0, true);
         tex.Apply(true); // Apply
+        RenderTexture.active = null;
+        Object.DestroyImmediate(rtt);
     }
 
-    static void _gpu_scale(Texture2D src, int width, int height, FilterMode fmode)
+    static RenderTexture _gpu_scale(Texture2D src, int width, int height, FilterMode fmode)
     {
         //We need the source texture in VRAM because we render with it
         src.filterMode = fmode;
@@ -54,5 +58,6 @@ public class TextureScaler
         // Draws into the unit rectangle set up by LoadPixelMatrix, so the source fills the whole
         // target whatever its size.
         Graphics.DrawTexture(new Rect(0, 0, 1, 1), src);
+        return rtt;
     }
 }
