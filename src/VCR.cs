@@ -119,6 +119,9 @@ public partial class VCR : MonoBehaviour {
             Resources.UnloadUnusedAssets();
         }
         Debug.Log("SeriousPhotoes end");
+        vcrCamera.targetTexture = null;
+        Destroy(videoCameraTarget);
+        Destroy(tex);
 
         Debug.Log("frameCount: " + index);
         // This fires only after Stop and once the current wait has finished.
