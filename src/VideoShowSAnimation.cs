@@ -198,6 +198,12 @@ public class VideoShowSAnimation : MonoBehaviour
         Directory.CreateDirectory(SAVEMOVIE1PATH);
         PlayerPrefs.SetInt("Video0", 0);
         m_video1Count = 0;
+        // A play in progress ends as it would at its last frame, so the other slot's play button
+        // comes back.
+        if (IsPlaying)
+        {
+            Over();
+        }
         playBtn1.gameObject.SetActive(false);
         deleteBtn1.gameObject.SetActive(false);
         mCurFrame = 0;
@@ -212,6 +218,10 @@ public class VideoShowSAnimation : MonoBehaviour
         Directory.CreateDirectory(SAVEMOVIE2PATH);
         PlayerPrefs.SetInt("Video1", 0);
         m_video2Count = 0;
+        if (IsPlaying)
+        {
+            Over();
+        }
         playBtn2.gameObject.SetActive(false);
         deleteBtn2.gameObject.SetActive(false);
         mCurFrame = 0;
