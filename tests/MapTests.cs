@@ -496,6 +496,17 @@ public class MapTests : GameTest, IDisposable
         Host.Run(2f);
         Assert.True(videos.playBtn2.gameObject.activeSelf);
         Assert.False(videos.playBtn1.gameObject.activeSelf);
+
+        // closing calls Show's callback back
+        Click(videos, "Container/BtnClose");
+        Host.Run(1f);
+        bool closed = false;
+        VideoShowController popup = VideoShowController.CreateAlert();
+        popup.Show(done => closed = done);
+        Host.Run(1f);
+        Click(popup, "Container/BtnClose");
+        Host.Run(1f);
+        Assert.True(closed);
         Assert.Empty(Debug.errors);
         Directory.Delete(take0, true);
         Directory.Delete(GameData.instance.getVideoSaveDir(1), true);

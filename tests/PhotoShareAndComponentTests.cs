@@ -112,6 +112,7 @@ public class PhotoShareAndComponentTests : GameTest, IDisposable
 
 		var shown = share.transform.Find("bg/photo").GetComponent<Image>().sprite.texture;
 		Assert.Equal((1, 400, 300), (cam.renderCount, shown.width, shown.height));
+		Assert.Null(cam.targetTexture); // the photo's render texture is let go
 		string path = GameData.instance.getPhotoSaveToSharePath();
 		Assert.Equal(path, share.shareImgPath);
 		byte[] file = File.ReadAllBytes(path);
@@ -552,12 +553,16 @@ public class PhotoShareAndComponentTests : GameTest, IDisposable
 		Host.Run(1f);
 		Tap(At(0.5f, 0));
 		Assert.Equal((1, false), (log.Count, eat.enableEat)); // blank capture: the share's 0.01 floor
+		var first = capture.Capture();
+		Assert.True(capture.Capture() && !first); // a new capture frees the one before
 
 		var src = new Texture2D(4, 2);
 		var big = TextureScaler.scaled(src, 8, 4);
 		Assert.Equal((8, 4, false), (big.width, big.height, big.dirty));
+		Assert.Null(RenderTexture.active);
 		TextureScaler.scale(src, 2, 1);
 		Assert.Equal((2, 1, false), (src.width, src.height, src.dirty));
+		Assert.Null(RenderTexture.active);
 	}
 
 	[Fact]
