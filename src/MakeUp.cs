@@ -26,6 +26,7 @@ public class MakeUp : Performance {
   private const float deltaZ = 0.0001f;
   public Capturer capturer;
   public GameObject photoPreView;
+  private Texture2D photoTex;
   private int score;
   public GameObject scoreLabel;//60/100
   public GameObject scoreSlider;
@@ -97,9 +98,12 @@ public class MakeUp : Performance {
     var tex = capturer.TakePhoto();
     {
       var oldTex = photoPreView.transform.Find("bg/photo").GetComponent<Image>().sprite.texture;
-      // Destroys the earlier preview texture before swapping in the new sprite. The second
-      // argument also allows destroying assets.
-      DestroyImmediate(oldTex, true);
+      // Destroys the earlier photo's texture before swapping in the new sprite; the preview's
+      // own sprite before the first photo is a project asset and is kept.
+      if (oldTex == photoTex && photoTex != null) {
+        DestroyImmediate(oldTex);
+      }
+      photoTex = tex;
       var showSprite = Sprite.Create(tex, new Rect(Vector2.zero, new Vector2(tex.width, tex.height)), new Vector2(0.5f, 0.5f));
       photoPreView.transform.Find("bg/photo").GetComponent<Image>().sprite = showSprite;
       var path = GameData.instance.getPhotoSaveToSharePath();

@@ -296,7 +296,8 @@ public class MakeUpTests : GameTest
         {
             Add<Button>(b, preview.transform);
         }
-        Add<Image>("photo", UI("bg", preview.transform)).sprite = Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero);
+        Image photo = Add<Image>("photo", UI("bg", preview.transform));
+        Texture2D placeholder = (photo.sprite = Resources.Load<Sprite>("ui/UIBar/RESET")).texture;
         ShareUI share = preview.AddComponent<ShareUI>();
         Button close = preview.transform.Find("BtnClose").GetComponent<Button>();
         close.onClick.AddListener(share.OnClose);
@@ -308,6 +309,14 @@ public class MakeUpTests : GameTest
         Assert.True(Click(close));
         Host.Run(0.6f);
         Assert.Equal(0f, preview.transform.localScale.x);
+
+        // the preview's own sprite is a project asset: kept; a second photo releases the first
+        Assert.True(placeholder);
+        Texture2D first = photo.sprite.texture;
+        level.OnBtnTakePhoto();
+        Assert.True(first == null);
+        Assert.True(photo.sprite.texture);
+        Clean();
     }
 
     [Fact]
