@@ -519,12 +519,21 @@ public class MakeupPlayer : Player
                 // look would show beneath the new scribble.
                 eyeshadow.GetComponent<SpriteRenderer>().sprite = null;
                 eyeshadowClose.GetComponent<SpriteRenderer>().sprite = null;
-                // eyeshadowCanvas is null unless canDraw was set, so this case needs draw mode.
-                painter[0] = eyeshadowCanvas.GetComponent<RenderTexturePainter>();
-                painter[1] = null;
-                checker[0] = eyeshadowCanvas.GetComponent<PaintCompleteChecker>();
-                checker[1] = null;
-                ResetMakeup();
+                // eyeshadowCanvas exists only when canDraw is set; otherwise the shadow is shown by
+                // url, which goes back to blank so the same item can be picked again.
+                if (canDraw)
+                {
+                    painter[0] = eyeshadowCanvas.GetComponent<RenderTexturePainter>();
+                    painter[1] = null;
+                    checker[0] = eyeshadowCanvas.GetComponent<PaintCompleteChecker>();
+                    checker[1] = null;
+                    ResetMakeup();
+                }
+                else
+                {
+                    eyeshadow.GetComponent<DynamicAsset>().url = blankPath;
+                    eyeshadowClose.GetComponent<DynamicAsset>().url = blankPath;
+                }
                 break;
             case "eyelash":
                 painter[0] = eyelash.GetComponent<RenderTexturePainter>();

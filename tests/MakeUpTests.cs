@@ -356,12 +356,25 @@ public class MakeUpTests : GameTest
         GameData.instance.SetMakeup("mouth", 2);
         GameData.instance.SetMakeup("pupil", 2);
         BuildScene();
+        player.canDraw = false;
         Host.Step();
         Host.Run(0.1f);
         Host.Step();
         Assert.Equal("pupil_02", Slot("pupils").sprite.texture.name);
         Assert.Equal("mouth_u_02", Painter("mouth_up").sourceTexture.name);
         Assert.Equal("mouth_d_02", Painter("mouth_down").sourceTexture.name);
+
+        // without draw mode a shadow is shown at once, and its reset item clears it for a new pick
+        SpriteRenderer shadow = Slot("eyelash_front").transform.Find("eyeshadow(Clone)").GetComponent<SpriteRenderer>();
+        Host.Run(5f);
+        OpenCategory("eyeshadow");
+        Pick(2);
+        Assert.Equal("eyeshadow_02", shadow.sprite.texture.name);
+        Pick(0);
+        Assert.Equal("blank", shadow.sprite.texture.name);
+        Pick(2);
+        Assert.Equal("eyeshadow_02", shadow.sprite.texture.name);
+        Clean();
     }
 
     static void Clean()
