@@ -413,9 +413,9 @@ public class MakeupPlayer : Player
         eyeshadowClose.SetActive(true);
         mouth = armature.transform.Find("slots/eyelid/eyelid");
         eyeshadowClose.transform.parent = mouth;
-        eyeshadowClose.transform.localPosition = new Vector3(0f, 0.04f, 0);
+        eyeshadowClose.transform.localPosition = new Vector3(0f, 0.04f, mouth.transform.localPosition.z - deltaZ);
         eyeshadowClose.transform.localScale = Vector3.one;
-        eyeshadowClose.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, mouth.transform.localPosition.z - deltaZ));
+        eyeshadowClose.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, 0));
         SetSortOrder(eyeshadowClose.transform, order);
     }
 

@@ -91,10 +91,9 @@ public class MakeupShow : Player
         eyeshadowClose.SetActive(true);
         transform = armature.transform.Find("slots/eyelid/eyelid");
         eyeshadowClose.transform.parent = transform;
-        eyeshadowClose.transform.localPosition = new Vector3(0, 0.04f, 0);
+        eyeshadowClose.transform.localPosition = new Vector3(0, 0.04f, transform.transform.localPosition.z-deltaZ);
         eyeshadowClose.transform.localScale = Vector3.one;
-        // The z-offset expression is used as the z rotation angle here, not as a position.
-        eyeshadowClose.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, transform.transform.localPosition.z-deltaZ));
+        eyeshadowClose.transform.localRotation = Quaternion.Euler(new Vector3(0,0,0));
 
         SetSortOrder (eyeshadowClose.transform, order);
         eyeshadowClose.GetComponent<SpriteRenderer>().sortingLayerName = sortingLayerName;
