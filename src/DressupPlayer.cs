@@ -245,7 +245,7 @@ public class DressupPlayer : Player
         var faceHalf = armature.transform.Find("slots/face_front/face_half");
         hatHalf = (GameObject)GameObject.Instantiate(hatHalfPrefab);
         hatHalf.transform.parent = faceHalf;
-        hatHalf.transform.localPosition = new Vector3(0f, 1.64f, faceFront.transform.localPosition.z - deltaZ);
+        hatHalf.transform.localPosition = new Vector3(0f, 1.64f, faceHalf.transform.localPosition.z - deltaZ);
         hatHalf.transform.localScale = Vector3.one;
         hatHalf.transform.localRotation = Quaternion.Euler(new Vector3(0f, 0f, 0f));
         hatHalf.GetComponent<SpriteRenderer>().sortingOrder = sortOrder;
