@@ -413,9 +413,9 @@ public class MakeupPlayer : Player
         eyeshadowClose.SetActive(true);
         mouth = armature.transform.Find("slots/eyelid/eyelid");
         eyeshadowClose.transform.parent = mouth;
-        eyeshadowClose.transform.localPosition = new Vector3(0f, 0.04f, 0);
+        eyeshadowClose.transform.localPosition = new Vector3(0f, 0.04f, mouth.transform.localPosition.z - deltaZ);
         eyeshadowClose.transform.localScale = Vector3.one;
-        eyeshadowClose.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, mouth.transform.localPosition.z - deltaZ));
+        eyeshadowClose.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, 0));
         SetSortOrder(eyeshadowClose.transform, order);
     }
 
@@ -519,12 +519,21 @@ public class MakeupPlayer : Player
                 // look would show beneath the new scribble.
                 eyeshadow.GetComponent<SpriteRenderer>().sprite = null;
                 eyeshadowClose.GetComponent<SpriteRenderer>().sprite = null;
-                // eyeshadowCanvas is null unless canDraw was set, so this case needs draw mode.
-                painter[0] = eyeshadowCanvas.GetComponent<RenderTexturePainter>();
-                painter[1] = null;
-                checker[0] = eyeshadowCanvas.GetComponent<PaintCompleteChecker>();
-                checker[1] = null;
-                ResetMakeup();
+                // eyeshadowCanvas exists only when canDraw is set; otherwise the shadow is shown by
+                // url, which goes back to blank so the same item can be picked again.
+                if (canDraw)
+                {
+                    painter[0] = eyeshadowCanvas.GetComponent<RenderTexturePainter>();
+                    painter[1] = null;
+                    checker[0] = eyeshadowCanvas.GetComponent<PaintCompleteChecker>();
+                    checker[1] = null;
+                    ResetMakeup();
+                }
+                else
+                {
+                    eyeshadow.GetComponent<DynamicAsset>().url = blankPath;
+                    eyeshadowClose.GetComponent<DynamicAsset>().url = blankPath;
+                }
                 break;
             case "eyelash":
                 painter[0] = eyelash.GetComponent<RenderTexturePainter>();
