@@ -76,6 +76,7 @@ public class Graffiti :  BaseLayer {
 
 	public Capturer capturer;
 	public GameObject photoPreView;
+	Texture2D photoTex;
 
     public GameObject scoreStar;
     public GameObject scoreSlider;
@@ -273,9 +274,11 @@ public class Graffiti :  BaseLayer {
         AudioManager.Instance.PlaySoundEffect(AudioPathManager.Instance.GetSoundPath("button_camera.mp3"), 1);
 		Texture2D photo = capturer.TakePhoto ();
 		// The preview's previous photo texture is destroyed before the new sprite replaces it, so
-		// repeated photos don't pile up textures.
-		Texture2D pTmp = photoPreView.transform.Find("bg/photo").GetComponent<Image>().sprite.texture;
-		DestroyImmediate (pTmp,true);
+		// repeated photos don't pile up textures; the preview's own sprite is an asset and stays.
+		if (photoTex != null) {
+			DestroyImmediate (photoTex);
+		}
+		photoTex = photo;
 		Sprite tmp = Sprite.Create (photo, new Rect (Vector2.zero, new Vector2 (photo.width, photo.height)), new Vector2(0.5f,0.5f));
 		photoPreView.transform.Find("bg/photo").GetComponent<Image>().sprite = tmp;
 		string path = GameData.instance.getPhotoSaveToSharePath();

@@ -45,6 +45,8 @@ public class Trainning : BaseLayer {
 
 	private bool pause;
 
+	private Texture2D photoTex;
+
 	UnityAction actShowCircle;
 
 	int continueSucced = 0;
@@ -116,9 +118,12 @@ public class Trainning : BaseLayer {
 		UIManager.instance.LockScreen (1f);
 		AudioManager.Instance.PlaySoundEffect (AudioPathManager.Instance.GetSoundPath ("button_camera.mp3"), 1.0f, 0f, true);
 		Texture2D tex = capturer.TakePhoto();
-		// The previous preview texture is destroyed before it is replaced, so repeated photos do
-		// not pile up textures in memory.
-		GameObject.DestroyImmediate(photoPreView.transform.Find("bg/photo").GetComponent<Image>().sprite.texture, true);
+		// The previous photo's texture is destroyed before it is replaced, so repeated photos do
+		// not pile up textures in memory; the preview's own sprite is an asset and stays.
+		if (photoTex != null) {
+			GameObject.DestroyImmediate(photoTex);
+		}
+		photoTex = tex;
 		Sprite cache = Sprite.Create(tex, new Rect(Vector2.zero, new Vector2(tex.width, tex.height)), new Vector2(0.5f,0.5f));
 		photoPreView.transform.Find("bg/photo").GetComponent<Image>().sprite = cache;
 		//保存到本地

@@ -107,10 +107,14 @@ public class PhotoShareAndComponentTests : GameTest, IDisposable
 		var share = ShareDialog();
 		(scene.capturer, scene.photoPreView) = (Add<Capturer>("Capturer"), share.gameObject);
 		scene.capturer.captureCamera = cam;
+		// the preview's design-time sprite is a project asset
+		var placeholder = Resources.Load<Sprite>("ui/motion/1");
+		share.transform.Find("bg/photo").GetComponent<Image>().sprite = placeholder;
 		scene.OnBtnTakePhoto();
 		Host.Run(1f);
 
 		var shown = share.transform.Find("bg/photo").GetComponent<Image>().sprite.texture;
+		Assert.True(placeholder.texture);
 		Assert.Equal((1, 400, 300), (cam.renderCount, shown.width, shown.height));
 		string path = GameData.instance.getPhotoSaveToSharePath();
 		Assert.Equal(path, share.shareImgPath);
@@ -119,6 +123,10 @@ public class PhotoShareAndComponentTests : GameTest, IDisposable
 		var read = new Texture2D(1, 1);
 		Assert.Equal((true, 400, 300), (read.LoadImage(file), read.width, read.height));
 		Assert.Equal((true, 1f), (share.gameObject.activeSelf, share.transform.localScale.x));
+		// a second photo frees the first one's texture
+		scene.OnBtnTakePhoto();
+		Assert.False(shown);
+		Assert.Empty(Debug.errors);
 	}
 
 	[Fact]
