@@ -10,9 +10,10 @@ public class Story4 : StoryBase
 
     protected override void PlayStory()
     {
-        // Uses the clip's own length to time the end callback.
+        // Uses the clip's own length to time the end callback; no voice-over is named for this
+        // story, so without a clip it ends at once.
         AudioClip clip1 = Resources.Load<AudioClip>(AudioPathManager.Instance.GetVoiceOverPath(""));
-        float time1 = clip1.length;
+        float time1 = clip1 != null ? clip1.length : 0;
         AudioManager.Instance.PlaySoundEffect(clip1);
 
         ScheduleManager.Schedule(() =>

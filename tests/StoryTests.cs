@@ -93,6 +93,13 @@ public class StoryTests : GameTest
         Assert.False(Playing("story 3"));
         Assert.True(Playing("story 4"));
 
+        // the fourth story, which names no voice-over, still ends
+        bool ended = false;
+        story.story4.onStoryEnd += t => ended = true;
+        story.story4.Play();
+        Host.Step();
+        Assert.True(ended);
+
         Skip(story3);
         Host.Step();
         Assert.Equal("Map", SceneManager.GetActiveScene().name);
