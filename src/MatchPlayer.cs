@@ -185,7 +185,8 @@ public class MatchPlayer : Performance
 			cameraTarget = null;
 			pos = target.transform.position;
 
-			pos = new Vector3(pos.x, pos.y, 0) + new Vector3 (0, offsetY, 0);
+			// The pan keeps z at -10, as Update does, so the 2D scene stays in front of the camera.
+			pos = new Vector3(pos.x, pos.y, -10) + new Vector3 (0, offsetY, 0);
 			match.vcr.gameObject.transform.DOMove (pos, 1);
 			Camera.main.gameObject.transform.DOMove (pos, 1).OnComplete (() => {
 				

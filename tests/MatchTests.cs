@@ -259,6 +259,7 @@ public class MatchTests : GameTest
         {
             Host.Run(1f);
             shots.Add((float)System.Math.Round(Camera.main.transform.position.x));
+            Assert.Equal(-10, Camera.main.transform.position.z);
         }
         Assert.Subset(shots, new HashSet<float> { -3, 0, 3 });
         Assert.NotEqual(z, spot.eulerAngles.z);
