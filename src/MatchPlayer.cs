@@ -503,16 +503,16 @@ public class MatchPlayer : Performance
 
 			break;
 		case 3:
-			tr1.startColor = new Color(0f / 255f, 255f / 255f, 76 / 255f);
+			tr1.startColor = new Color(0f / 255f, 255f / 255f, 76f / 255f);
 			tr1.endColor = new Color(255f / 255f, 255f / 255f, 255 / 255f);
-			tr2.startColor = new Color(0f / 255f, 255f / 255f, 76 / 255f);
+			tr2.startColor = new Color(0f / 255f, 255f / 255f, 76f / 255f);
 			tr2.endColor = new Color(255f / 255f, 255f / 255f, 255 / 255f);
 
 			break;
 		case 4:
-			tr1.startColor = new Color(19f / 255f, 163 / 255f, 255 / 255f);
+			tr1.startColor = new Color(19f / 255f, 163f / 255f, 255 / 255f);
 			tr1.endColor = new Color(255f / 255f, 255f / 255f, 255 / 255f);
-			tr2.startColor = new Color(19f / 255f, 163 / 255f, 255 / 255f);
+			tr2.startColor = new Color(19f / 255f, 163f / 255f, 255 / 255f);
 			tr2.endColor = new Color(255f / 255f, 255f / 255f, 255 / 255f);
 			break;
 		}
