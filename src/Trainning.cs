@@ -217,7 +217,7 @@ public class Trainning : BaseLayer {
 			break;
 		}
 		// The delegate is kept in a field because StopGame needs the same instance to unschedule
-		// it.
+		// it; being new each round, it also tells AddScore which round a star belongs to.
 		actShowCircle = () => {
 			ShowCircle (showCircleTime);
 		};
@@ -285,6 +285,7 @@ public class Trainning : BaseLayer {
 
 		if (actShowCircle != null) {
 			ScheduleManager.UnSchedule (actShowCircle);
+			actShowCircle = null;
 		}
 		// Entries may already be destroyed, and a destroyed Unity object compares equal to null,
 		// so those are skipped.
@@ -360,7 +361,8 @@ public class Trainning : BaseLayer {
 
 	/// <summary>
 	/// When a source object is given, the points are added only after the star finishes its
-	/// one-second flight, so the displayed score lags behind hits.
+	/// one-second flight, so the displayed score lags behind hits. A star that lands after its
+	/// round has ended adds nothing, so it neither ends the round again nor counts in a replay.
 	/// </summary>
 	protected void AddScore(int score, GameObject go = null){
 		if(go != null){
@@ -368,11 +370,14 @@ public class Trainning : BaseLayer {
 			star.transform.position = go.transform.position;
 			star.transform.localScale = Vector3.one;
 			Vector3 pos = scoreStar.transform.position;
+			UnityAction round = actShowCircle;
 			star.transform.DOMove (pos, 1f)
 				.OnComplete (
 					() => {
 						GameObject.DestroyImmediate (star);
-						ShowScore (score);
+						if (round == actShowCircle) {
+							ShowScore (score);
+						}
 					}
 				);
 			return;
