@@ -211,6 +211,11 @@ public class Rehearse : Performance {
 
     public void OnClickCard(GameObject cardObj)
 	{
+        // A card already sliding off has left its slot, so a second tap on it clears nothing.
+        if (Array.IndexOf(cardsPreview, cardObj) < 0)
+        {
+            return;
+        }
         btnPlay.interactable = false;
         HideBtnOk();
 
