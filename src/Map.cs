@@ -377,6 +377,24 @@ public class Map : Performance {
         Messenger.RemoveListener("UPDATE_NAME", SetRoleInfo);
     }
 
+    /// <summary>
+    /// The role snapshot's render texture and the two textures cut from it are made anew on each
+    /// visit, so they are freed with the map.
+    /// </summary>
+    void OnDestroy()
+    {
+        if (m_Rt != null)
+        {
+            m_Rt.Release();
+            Destroy(m_Rt);
+        }
+        if (m_roleSpr != null)
+        {
+            Destroy(m_roleSpr.texture);
+            Destroy(m_tempRoleSpr.texture);
+        }
+    }
+
     void SetRankingInfo()
     {
         alert = RankingController.CreateAlert();
@@ -408,7 +426,7 @@ public class Map : Performance {
         
         Texture2D tex = new Texture2D(m_Rt.width, m_Rt.height, TextureFormat.RGBA32, false);
 
-        // ReadPixels reads from the active RenderTexture; it stays active for both reads below.
+        // ReadPixels reads from the active RenderTexture; it stays active for the reads below.
         RenderTexture.active = m_Rt;
         tex.ReadPixels(new Rect(0,0,m_Rt.width,m_Rt.height),0,0);
         tex.Apply();
@@ -418,6 +436,7 @@ public class Map : Performance {
         showTex.Apply();
 
         showTex.ReadPixels(new Rect(0, 0, m_Rt.width, m_Rt.height), 0, 0);
+        RenderTexture.active = null;
         Color[] imgPixels = showTex.GetPixels();
         for (int i = 0; i < imgPixels.Length; i++)
         {
