@@ -204,11 +204,9 @@ namespace TALDALIA
 
         void ShowBox(GameObject box)
         {
-            // The box is scaled first and activated only when the tween completes.
-            box.transform.DOScale(Vector3.one, 1).OnComplete(() =>
-            {
-                box.SetActive(true);
-            });
+            // The box is activated first, so it shows while it scales up.
+            box.SetActive(true);
+            box.transform.DOScale(Vector3.one, 1);
         }
 
         public void OnBtnSaveVideo(Button btn)
