@@ -115,6 +115,8 @@ public class Story3 : StoryBase
     {
         InteractionUtile.instance.DisableTouchAndCollider(go);
         go.SetActive(false);
+        // The tap hint's endless fade ends with the hidden paper.
+        newsPapperInGround.GetComponent<SpriteRenderer>().DOKill();
         Camera.main.gameObject.transform.DOLocalMoveY(0, 1f).OnComplete(() =>
         {
             ShowNewspapper();
