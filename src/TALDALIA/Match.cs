@@ -34,6 +34,7 @@ namespace TALDALIA
         int counter;
         float deltaTime = 0.1f;
         float totleTime = 22f;
+        Texture2D photoTex;
         // Use this for initialization
         protected override void Start()
         {
@@ -282,10 +283,13 @@ namespace TALDALIA
             UIManager.instance.LockScreen(1);
             AudioManager.Instance.PlaySoundEffect(AudioPathManager.Instance.GetSoundPath("button_camera.mp3", true), 1, 0, true);
             Texture2D photo = capturer.TakePhoto();
-            Texture2D oldPhoto = photoPreView.transform.Find("bg/photo").GetComponent<Image>().sprite.texture;
             // The previous photo texture is destroyed before replacing the sprite, so repeated
-            // photos do not pile up in memory.
-            DestroyImmediate(oldPhoto, true);
+            // photos do not pile up in memory; the preview's own sprite is an asset and stays.
+            if (photoTex != null)
+            {
+                DestroyImmediate(photoTex);
+            }
+            photoTex = photo;
             Sprite photoSprite = Sprite.Create(photo, new Rect(Vector2.zero, new Vector2(photo.width, photo.height)), new Vector2(0.5f, 0.5f));
             photoPreView.transform.Find("bg/photo").GetComponent<Image>().sprite = photoSprite;
             string localFilePathBase = GameData.instance.getPhotoSaveToSharePath();
