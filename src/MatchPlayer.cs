@@ -185,7 +185,8 @@ public class MatchPlayer : Performance
 			cameraTarget = null;
 			pos = target.transform.position;
 
-			pos = new Vector3(pos.x, pos.y, 0) + new Vector3 (0, offsetY, 0);
+			// The pan keeps z at -10, as Update does, so the 2D scene stays in front of the camera.
+			pos = new Vector3(pos.x, pos.y, -10) + new Vector3 (0, offsetY, 0);
 			match.vcr.gameObject.transform.DOMove (pos, 1);
 			Camera.main.gameObject.transform.DOMove (pos, 1).OnComplete (() => {
 				
@@ -502,16 +503,16 @@ public class MatchPlayer : Performance
 
 			break;
 		case 3:
-			tr1.startColor = new Color(0f / 255f, 255f / 255f, 76 / 255f);
+			tr1.startColor = new Color(0f / 255f, 255f / 255f, 76f / 255f);
 			tr1.endColor = new Color(255f / 255f, 255f / 255f, 255 / 255f);
-			tr2.startColor = new Color(0f / 255f, 255f / 255f, 76 / 255f);
+			tr2.startColor = new Color(0f / 255f, 255f / 255f, 76f / 255f);
 			tr2.endColor = new Color(255f / 255f, 255f / 255f, 255 / 255f);
 
 			break;
 		case 4:
-			tr1.startColor = new Color(19f / 255f, 163 / 255f, 255 / 255f);
+			tr1.startColor = new Color(19f / 255f, 163f / 255f, 255 / 255f);
 			tr1.endColor = new Color(255f / 255f, 255f / 255f, 255 / 255f);
-			tr2.startColor = new Color(19f / 255f, 163 / 255f, 255 / 255f);
+			tr2.startColor = new Color(19f / 255f, 163f / 255f, 255 / 255f);
 			tr2.endColor = new Color(255f / 255f, 255f / 255f, 255 / 255f);
 			break;
 		}

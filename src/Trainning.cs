@@ -45,6 +45,8 @@ public class Trainning : BaseLayer {
 
 	private bool pause;
 
+	private Texture2D photoTex;
+
 	UnityAction actShowCircle;
 
 	int continueSucced = 0;
@@ -116,9 +118,12 @@ public class Trainning : BaseLayer {
 		UIManager.instance.LockScreen (1f);
 		AudioManager.Instance.PlaySoundEffect (AudioPathManager.Instance.GetSoundPath ("button_camera.mp3"), 1.0f, 0f, true);
 		Texture2D tex = capturer.TakePhoto();
-		// The previous preview texture is destroyed before it is replaced, so repeated photos do
-		// not pile up textures in memory.
-		GameObject.DestroyImmediate(photoPreView.transform.Find("bg/photo").GetComponent<Image>().sprite.texture, true);
+		// The previous photo's texture is destroyed before it is replaced, so repeated photos do
+		// not pile up textures in memory; the preview's own sprite is an asset and stays.
+		if (photoTex != null) {
+			GameObject.DestroyImmediate(photoTex);
+		}
+		photoTex = tex;
 		Sprite cache = Sprite.Create(tex, new Rect(Vector2.zero, new Vector2(tex.width, tex.height)), new Vector2(0.5f,0.5f));
 		photoPreView.transform.Find("bg/photo").GetComponent<Image>().sprite = cache;
 		//保存到本地
@@ -212,7 +217,7 @@ public class Trainning : BaseLayer {
 			break;
 		}
 		// The delegate is kept in a field because StopGame needs the same instance to unschedule
-		// it.
+		// it; being new each round, it also tells AddScore which round a star belongs to.
 		actShowCircle = () => {
 			ShowCircle (showCircleTime);
 		};
@@ -280,6 +285,7 @@ public class Trainning : BaseLayer {
 
 		if (actShowCircle != null) {
 			ScheduleManager.UnSchedule (actShowCircle);
+			actShowCircle = null;
 		}
 		// Entries may already be destroyed, and a destroyed Unity object compares equal to null,
 		// so those are skipped.
@@ -355,7 +361,8 @@ public class Trainning : BaseLayer {
 
 	/// <summary>
 	/// When a source object is given, the points are added only after the star finishes its
-	/// one-second flight, so the displayed score lags behind hits.
+	/// one-second flight, so the displayed score lags behind hits. A star that lands after its
+	/// round has ended adds nothing, so it neither ends the round again nor counts in a replay.
 	/// </summary>
 	protected void AddScore(int score, GameObject go = null){
 		if(go != null){
@@ -363,11 +370,14 @@ public class Trainning : BaseLayer {
 			star.transform.position = go.transform.position;
 			star.transform.localScale = Vector3.one;
 			Vector3 pos = scoreStar.transform.position;
+			UnityAction round = actShowCircle;
 			star.transform.DOMove (pos, 1f)
 				.OnComplete (
 					() => {
 						GameObject.DestroyImmediate (star);
-						ShowScore (score);
+						if (round == actShowCircle) {
+							ShowScore (score);
+						}
 					}
 				);
 			return;
