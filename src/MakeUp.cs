@@ -97,11 +97,10 @@ public class MakeUp : Performance {
     AudioManager.Instance.PlaySoundEffect(AudioPathManager.Instance.GetSoundPath("button_camera.mp3").ToString());
     var tex = capturer.TakePhoto();
     {
-      var oldTex = photoPreView.transform.Find("bg/photo").GetComponent<Image>().sprite.texture;
       // Destroys the earlier photo's texture before swapping in the new sprite; the preview's
       // own sprite before the first photo is a project asset and is kept.
-      if (oldTex == photoTex && photoTex != null) {
-        DestroyImmediate(oldTex);
+      if (photoTex != null) {
+        DestroyImmediate(photoTex);
       }
       photoTex = tex;
       var showSprite = Sprite.Create(tex, new Rect(Vector2.zero, new Vector2(tex.width, tex.height)), new Vector2(0.5f, 0.5f));

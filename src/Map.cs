@@ -385,7 +385,6 @@ public class Map : Performance {
     {
         if (m_Rt != null)
         {
-            m_Rt.Release();
             Destroy(m_Rt);
         }
         if (m_roleSpr != null)

@@ -10,8 +10,5 @@ namespace UnityEngine
         {
             Allocate(width, height);
         }
-
-        /// <summary>Frees what the texture holds on the graphics card: here nothing.</summary>
-        public void Release() { }
     }
 }
