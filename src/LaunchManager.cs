@@ -8,7 +8,7 @@ public class LaunchManager : MonoBehaviour {
         ScheduleManager.Schedule(() =>
         {
             SceneManager.LoadScene("Home");
-        },(float)5);
+        },ConstDefine.LOADING_TIME);
     }
     
 }
