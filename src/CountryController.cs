@@ -81,8 +81,7 @@ public class CountryController : MonoBehaviour
         // passes within a frame.
         yield return new WaitUntil(() =>
         {
-            bool flag = true;
-            return this.m_loadCompelete == flag;
+            return this.m_loadCompelete;
         });
         this.maskImg.DOFade(0.5f, 0.25f);
         AudioManager.Instance.PlaySoundEffect(AudioPathManager.Instance.GetSoundPath("side bar open", true), 1, 0, true);
