@@ -115,8 +115,7 @@ public class RoleInfoController : MonoBehaviour
     {
         yield return new WaitUntil(() =>
         {
-            bool flag = true;
-            return this.m_loadCompelete == flag;
+            return this.m_loadCompelete;
         });
         this.maskImg.DOFade(0.5f, 0.25f);
         AudioManager.Instance.PlaySoundEffect(AudioPathManager.Instance.GetSoundPath("side bar open", true), 1, 0, true);
@@ -196,8 +195,7 @@ public class RoleInfoController : MonoBehaviour
             PlayerPrefs.SetInt(exePath, exe);
         }           
         // Progress runs 0..1, e.g. 45 gives 0.45.
-        float f = ((float)exe / 100);
-        bar.progress = f;
+        bar.progress = ((float)exe / 100);
         text.text = "等级." + lv;
     }
 
