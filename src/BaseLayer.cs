@@ -28,7 +28,7 @@ public class BaseLayer : MonoBehaviour {
     private string[] itemSounds = { "item_selection_1", "item_selection_2", "item_selection_3" };
     protected virtual void Start()
     {
-        finger = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/Finger/finger")) as GameObject;
+        finger = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/Finger/finger"));
         finger.transform.parent = transform;
     }
     // Update is called once per frame
@@ -139,7 +139,7 @@ public class BaseLayer : MonoBehaviour {
                 // done.
                 if (imgOkTf == null)
                 {
-                    GameObject imgOk = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/ImgOK").gameObject) as GameObject;
+                    GameObject imgOk = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/ImgOK").gameObject);
                     imgOk.name = imgName;
                     imgOk.transform.parent = item.transform;
                     imgOk.transform.localScale = new Vector3(0.5f, 0.5f, 1f);
@@ -287,7 +287,7 @@ public class BaseLayer : MonoBehaviour {
 
     protected void PlayOKParticles(Transform parent, Vector3 pos)
     {
-        GameObject particle = GameObject.Instantiate(Resources.Load<GameObject>("Particle/Prefab/Dec")) as GameObject;
+        GameObject particle = GameObject.Instantiate(Resources.Load<GameObject>("Particle/Prefab/Dec"));
         particle.transform.parent = parent;
         particle.transform.localPosition = pos;
         particle.GetComponent<Particle2DSystem>().Play();
@@ -295,7 +295,7 @@ public class BaseLayer : MonoBehaviour {
 
     protected void PlayLevelFinishParticles(Transform parent, Vector3 pos)
     {
-        GameObject bitParticle = GameObject.Instantiate(Resources.Load<GameObject>("Particle/LevelFinish/Finish")) as GameObject;
+        GameObject bitParticle = GameObject.Instantiate(Resources.Load<GameObject>("Particle/LevelFinish/Finish"));
         bitParticle.transform.parent = parent;
         bitParticle.transform.localPosition = pos;
         // The sound and particles start 0.5 s after the effect is spawned.
