@@ -45,7 +45,7 @@ public class MiniStoreUI : StoreUI
                 // openings.
                 shoppingPrefab = Resources.Load<GameObject>("Prefabs/MainStore");
             }
-            GameObject tmpStoreUI = (GameObject)Object.Instantiate(shoppingPrefab);
+            GameObject tmpStoreUI = Object.Instantiate(shoppingPrefab);
             tmpStoreUI.transform.SetParent(transform.parent);
             tmpStoreUI.transform.localScale = Vector3.one;
             // Offsets of 2000 on every side stretch the store far past its parent so it covers the
