@@ -18,7 +18,7 @@ public class IapManagerBase : MonoBehaviour
 	{
 		get
 		{
-			if ((UnityEngine.Object)IapManagerBase._inst == (UnityEngine.Object)null)
+			if (IapManagerBase._inst == null)
 			{
 				UnityEngine.GameObject gameObject = new UnityEngine.GameObject("[IapManager]");
 				return gameObject.AddComponent<IapManagerBase>();
