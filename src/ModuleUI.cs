@@ -63,8 +63,7 @@ public class ModuleUI : MonoBehaviour
         // shopLock is assigned here, and OnBtnClick depends on it, so this must run before any
         // click.
         shopLock = Instantiate(Resources.Load<GameObject>("Prefabs/ShopLock"));
-        GameObject lockGo = shopLock;
-        return lockItem(lockGo, ItemType.eShop, shopSort[name] - 1);
+        return lockItem(shopLock, ItemType.eShop, shopSort[name] - 1);
     }
 
     /// <summary>
