@@ -38,10 +38,8 @@ public class MenuUI : UnityEngine.MonoBehaviour
 	{
 		this.bg = base.transform.GetChild(0);
 		this.m_Content = this.bg.GetChild(0);
-		MenuUI.Ingredient[] array = this.ingredients;
-		for (int i = 0; i < array.Length; i++)
+		foreach (MenuUI.Ingredient ingredient in this.ingredients)
 		{
-			MenuUI.Ingredient ingredient = array[i];
 			this.m_Content.GetChild((int)ingredient).GetChild(0).gameObject.SetActive(false);
 			this.m_Content.GetChild((int)ingredient).gameObject.SetActive(true);
 		}
@@ -64,10 +62,8 @@ public class MenuUI : UnityEngine.MonoBehaviour
 
 	public bool HasItem(MenuUI.Ingredient id)
 	{
-		MenuUI.Ingredient[] array = this.ingredients;
-		for (int i = 0; i < array.Length; i++)
+		foreach (MenuUI.Ingredient ingredient in this.ingredients)
 		{
-			MenuUI.Ingredient ingredient = array[i];
 			if (ingredient == id)
 			{
 				return true;
