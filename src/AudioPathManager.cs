@@ -33,16 +33,16 @@ public class AudioPathManager
     /// </summary>
     string CutoffFileExtention(string filename)
     {
-        char[] wf = { '.' };
-        string[] fp = filename.Split(wf);
+        char[] separators = { '.' };
+        string[] parts = filename.Split(separators);
         string path = string.Empty;
-        if (fp.Length >= 2)
+        if (parts.Length >= 2)
         {
-            for (int i = 0; i < fp.Length - 2; i++)
+            for (int i = 0; i < parts.Length - 2; i++)
             {
-                path += fp[i] + ".";
+                path += parts[i] + ".";
             }
-            path += fp[fp.Length - 2];
+            path += parts[parts.Length - 2];
         }
         else
         {
@@ -56,8 +56,7 @@ public class AudioPathManager
         // Integer Random.Range excludes its upper bound, so every index is valid; an empty array
         // throws.
         int i = Random.Range(0, filenames.Length);
-        string fn = filenames[i];
-        return fn;
+        return filenames[i];
     }
 
     /// <summary>
