@@ -49,11 +49,11 @@ public class Player : BaseLayer
     {
         // The frame change and cb run only when the load succeeds. A null result skips both
         // without any signal.
-        ResManager.Instance.LoadAsset(new ResManager.Asset(urlPath, ResManager.AssetType.eTexture, ResManager.AssetPath.eResource, false), delegate(ResManager.Asset obj)
+        ResManager.Instance.LoadAsset(new ResManager.Asset(urlPath, ResManager.AssetType.eTexture, ResManager.AssetPath.eResource, false), delegate(ResManager.Asset asset)
         {
-            if (obj != null)
+            if (asset != null)
             {
-                armature.ChangeSpriteFrame(changeName, obj.texture, null, true);
+                armature.ChangeSpriteFrame(changeName, asset.texture, null, true);
                 cache(changeName, urlPath);
                 if (cb != null)
                 {
@@ -65,11 +65,11 @@ public class Player : BaseLayer
 
     public void ChangeClothByMesh(string urlPath, Armature armature, string changeName, Action cb = null)
     {
-        ResManager.Instance.LoadAsset(new ResManager.Asset(urlPath, ResManager.AssetType.eTexture, ResManager.AssetPath.eResource, false), delegate(ResManager.Asset obj)
+        ResManager.Instance.LoadAsset(new ResManager.Asset(urlPath, ResManager.AssetType.eTexture, ResManager.AssetPath.eResource, false), delegate(ResManager.Asset asset)
         {
-            if (obj != null)
+            if (asset != null)
             {
-                armature.ChangeSpriteMesh(changeName, obj.texture, null, true);
+                armature.ChangeSpriteMesh(changeName, asset.texture, null, true);
                 cache(changeName, urlPath);
                 if (cb != null)
                 {
