@@ -507,13 +507,13 @@ public class BasePopUp : MonoBehaviour
     /// </summary>
     public static T Show<T>(string name, Transform scaleCenter = null)
     {
-        Transform b = Instantiate(Resources.Load<Transform>(name));
+        Transform popUp = Instantiate(Resources.Load<Transform>(name));
         GameObject canvas = GameObject.FindGameObjectWithTag("Canvas");
-        b.SetParent(canvas.transform);
-        b.transform.localScale = Vector3.one;
-        b.transform.localPosition = Vector3.zero;
+        popUp.SetParent(canvas.transform);
+        popUp.transform.localScale = Vector3.one;
+        popUp.transform.localPosition = Vector3.zero;
 
-        var layer = b.GetComponent<BasePopUp>();
+        var layer = popUp.GetComponent<BasePopUp>();
 
         if (layer)
         {
@@ -522,6 +522,6 @@ public class BasePopUp : MonoBehaviour
 
         // Returns default(T) when the prefab has no component of type T; scaleCenter is only set
         // when a BasePopUp is present.
-        return b.GetComponent<T>();
+        return popUp.GetComponent<T>();
     }
 }
