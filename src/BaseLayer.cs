@@ -267,8 +267,8 @@ public class BaseLayer : MonoBehaviour {
 
     public void SetPositonX(Transform tf, float x)
     {
-        var wcCanvasItemPos = tf.position;
-        tf.position = new Vector3(x, wcCanvasItemPos.y, wcCanvasItemPos.z);
+        var position = tf.position;
+        tf.position = new Vector3(x, position.y, position.z);
     }
 
    protected void ShowTopItems(Transform tf)
