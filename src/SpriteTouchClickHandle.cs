@@ -42,7 +42,7 @@ public class SpriteTouchClickHandle : ClickHandle {
         }
 
         ClickHandle.lockPrefab = Resources.Load<GameObject>(lockPrfab);
-        var obj = GameObject.Instantiate(ClickHandle.lockPrefab)as GameObject;
+        var obj = GameObject.Instantiate(ClickHandle.lockPrefab);
         var trans = obj.transform;
         trans.name = lockName;
         trans.SetParent(this.transform);

@@ -25,7 +25,7 @@ public class TapEat : MonoBehaviour {
         // Dividing by the painter's x scale keeps the brush the same world size when the painter
         // object is scaled.
         painter.brushScale *= 1 / painter.transform.localScale.x;
-        bitParticle = Instantiate(Resources.Load<GameObject>("Particle/Prefab/Bit")) as GameObject;
+        bitParticle = Instantiate(Resources.Load<GameObject>("Particle/Prefab/Bit"));
         bitParticle.transform.parent = transform.parent;
         bitParticle.GetComponent<Particle2DSystem>().sortingLayerName = "Game";
         bitParticle.GetComponent<Particle2DSystem>().sortingOrder = 100;
