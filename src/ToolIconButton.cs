@@ -144,14 +144,14 @@ public class ToolIconButton : MonoBehaviour, IPointerClickHandler
         m_lockImg = null;
     }
 
-    void OnToggleChange(bool flag)
+    void OnToggleChange(bool isOn)
     {
         // This fires only on a change from off to on, so re-setting on or turning off does not
         // invoke it.
-        if (flag && m_tg_default != flag)
+        if (isOn && m_tg_default != isOn)
         {
             onClickEvent.Invoke();
         }
-        m_tg_default = flag;
+        m_tg_default = isOn;
     }
 }
