@@ -59,8 +59,8 @@ public class PressSwitch : UnityEngine.MonoBehaviour
 		{
 			if (!this.checkOnUGUI || !InputUtil.CheckMouseOnUI())
 			{
-				UnityEngine.Collider2D[] array = UnityEngine.Physics2D.OverlapPointAll(UnityEngine.Camera.main.ScreenToWorldPoint(UnityEngine.Input.mousePosition), this.layerMask);
-				if (array != null && array.Length > 0 && array[0] == this.m_col)
+				UnityEngine.Collider2D[] pressHits = UnityEngine.Physics2D.OverlapPointAll(UnityEngine.Camera.main.ScreenToWorldPoint(UnityEngine.Input.mousePosition), this.layerMask);
+				if (pressHits != null && pressHits.Length > 0 && pressHits[0] == this.m_col)
 				{
 					this.m_isDown = true;
 					this.m_onPress.Invoke();
@@ -69,8 +69,8 @@ public class PressSwitch : UnityEngine.MonoBehaviour
 		}
 		if (this.m_isDown && UnityEngine.Input.GetMouseButtonUp(0))
 		{
-			UnityEngine.Collider2D[] array2 = UnityEngine.Physics2D.OverlapPointAll(UnityEngine.Camera.main.ScreenToWorldPoint(UnityEngine.Input.mousePosition), this.layerMask);
-			if (array2 != null && array2.Length > 0 && array2[0] == this.m_col)
+			UnityEngine.Collider2D[] releaseHits = UnityEngine.Physics2D.OverlapPointAll(UnityEngine.Camera.main.ScreenToWorldPoint(UnityEngine.Input.mousePosition), this.layerMask);
+			if (releaseHits != null && releaseHits.Length > 0 && releaseHits[0] == this.m_col)
 			{
 				this.m_onClick.Invoke();
 			}
