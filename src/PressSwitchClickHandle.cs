@@ -3,7 +3,7 @@ using UnityEngine.Events;
 
 public class PressSwitchClickHandle : ClickHandle
 {
-	private PressSwitch spriteTouch;
+	private PressSwitch pressSwitch;
 
 	public UnityEngine.Events.UnityAction<UnityEngine.GameObject> onTouchDown;
 
@@ -16,12 +16,12 @@ public class PressSwitchClickHandle : ClickHandle
 	protected override void Start()
 	{
 		base.Start();
-		this.spriteTouch = base.transform.GetComponent<PressSwitch>();
-		if (this.spriteTouch != null)
+		this.pressSwitch = base.transform.GetComponent<PressSwitch>();
+		if (this.pressSwitch != null)
 		{
-			this.spriteTouch.onPress.AddListener(new UnityEngine.Events.UnityAction(this.TouchDown));
-			this.spriteTouch.onRelease.AddListener(new UnityEngine.Events.UnityAction(this.TouchUp));
-			this.spriteTouch.onClick.AddListener(new UnityEngine.Events.UnityAction(this.Click));
+			this.pressSwitch.onPress.AddListener(new UnityEngine.Events.UnityAction(this.TouchDown));
+			this.pressSwitch.onRelease.AddListener(new UnityEngine.Events.UnityAction(this.TouchUp));
+			this.pressSwitch.onClick.AddListener(new UnityEngine.Events.UnityAction(this.Click));
 		}
 	}
 
