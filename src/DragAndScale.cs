@@ -25,7 +25,7 @@ public class DragAndScale : MonoBehaviour
     /// </summary>
     public static RectTransform dragRect;
 
-    private Vector3[] v4 = new Vector3[4];
+    private Vector3[] corners = new Vector3[4];
 
     /// <summary>
     /// Static switch that pauses dragging, scaling and rotating for every instance at once.
@@ -111,9 +111,9 @@ public class DragAndScale : MonoBehaviour
             Vector3 pos = renderCamera.ScreenToWorldPoint(Input.mousePosition);
             if (dragRect != null)
             {
-                dragRect.GetWorldCorners(v4);//GetWorldCorners顺序，左下->左上->右上->右下
+                dragRect.GetWorldCorners(corners);//GetWorldCorners顺序，左下->左上->右上->右下
 
-                if (pos.x <= v4[0].x || pos.x >= v4[2].x || pos.y <= v4[0].y || pos.y >= v4[2].y)
+                if (pos.x <= corners[0].x || pos.x >= corners[2].x || pos.y <= corners[0].y || pos.y >= corners[2].y)
                     return;
             }
 
@@ -169,10 +169,10 @@ public class DragAndScale : MonoBehaviour
                 Vector3 nowPos = renderCamera.ScreenToWorldPoint(Input.mousePosition);
                 if (dragRect != null)
                 {
-                    dragRect.GetWorldCorners(v4);//GetWorldCorners顺序，左下->左上->右上->右下
+                    dragRect.GetWorldCorners(corners);//GetWorldCorners顺序，左下->左上->右上->右下
 
-                    if (nowPos.x > v4[0].x && nowPos.x < v4[2].x &&
-                        nowPos.y > v4[0].y && nowPos.y < v4[2].y)
+                    if (nowPos.x > corners[0].x && nowPos.x < corners[2].x &&
+                        nowPos.y > corners[0].y && nowPos.y < corners[2].y)
                     {
                         nowPos = nowPos - distanceXYZ;
                         target.position = nowPos + posZ;
