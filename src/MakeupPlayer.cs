@@ -321,15 +321,15 @@ public class MakeupPlayer : Player
         // All overlays share sort order 3 so they draw together above the face slots.
         int order = 3;
 
-        Transform mouth = armature.transform.Find("slots/brow/brow");
+        Transform slot = armature.transform.Find("slots/brow/brow");
 
 
         browCanvas = GameObject.Instantiate(browCanvasPrefab) as GameObject;
         browCanvas.SetActive(true);
-        browCanvas.transform.parent = mouth;
+        browCanvas.transform.parent = slot;
         // Offset from the parent's own local z by deltaZ, so the canvas sits just in front of the
         // brow mesh.
-        browCanvas.transform.localPosition = new Vector3(0f, 0f, mouth.transform.localPosition.z - deltaZ);
+        browCanvas.transform.localPosition = new Vector3(0f, 0f, slot.transform.localPosition.z - deltaZ);
         browCanvas.transform.localScale = Vector3.one;
         browCanvas.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, 0));
         SetSortOrder(browCanvas.transform, order);
@@ -345,13 +345,13 @@ public class MakeupPlayer : Player
     {
         int order = 3;
 
-        Transform mouth = armature.transform.Find("slots/eyelash_front/eyelash_front");
+        Transform slot = armature.transform.Find("slots/eyelash_front/eyelash_front");
 
 
         eyeline = GameObject.Instantiate(eyelinePrefab) as GameObject;
         eyeline.SetActive(true);
-        eyeline.transform.parent = mouth;
-        eyeline.transform.localPosition = new Vector3(-0.011f, -0.031f, mouth.transform.localPosition.z - deltaZ);
+        eyeline.transform.parent = slot;
+        eyeline.transform.localPosition = new Vector3(-0.011f, -0.031f, slot.transform.localPosition.z - deltaZ);
         eyeline.transform.localScale = Vector3.one;
         eyeline.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, 0));
         SetSortOrder(eyeline.transform, order);
@@ -379,7 +379,7 @@ public class MakeupPlayer : Player
     public void AddEyeshadow()
     {
         int order = 3;
-        Transform mouth = armature.transform.Find("slots/eyelid/eyelid");
+        Transform slot = armature.transform.Find("slots/eyelid/eyelid");
 
         // The drawable canvas exists only in draw mode; otherwise eyeshadow is shown directly
         // through DynamicAsset URLs.
@@ -387,7 +387,7 @@ public class MakeupPlayer : Player
         {
             eyeshadowCanvas = GameObject.Instantiate(eyeshadowCanvasPrefab) as GameObject;
             eyeshadowCanvas.SetActive(true);
-            eyeshadowCanvas.transform.parent = mouth;
+            eyeshadowCanvas.transform.parent = slot;
             eyeshadowCanvas.transform.localPosition = new Vector3(0f, 0f, 0);
             eyeshadowCanvas.transform.localScale = Vector3.one;
             eyeshadowCanvas.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, 0));
@@ -398,11 +398,11 @@ public class MakeupPlayer : Player
         eyeshadow = GameObject.Instantiate(eyeshadowPrefab) as GameObject;
         eyeshadow.SetActive(true);
 
-        mouth = armature.transform.Find("slots/eyelash_front/eyelash_front");
-        eyeshadow.transform.parent = mouth;
+        slot = armature.transform.Find("slots/eyelash_front/eyelash_front");
+        eyeshadow.transform.parent = slot;
         // z is negated here, unlike the other layers, which changes which side of the eyelash slot
         // this sprite sits on.
-        eyeshadow.transform.localPosition = new Vector3(0f, 0.04f, -(mouth.transform.localPosition.z - deltaZ));
+        eyeshadow.transform.localPosition = new Vector3(0f, 0.04f, -(slot.transform.localPosition.z - deltaZ));
         eyeshadow.transform.localScale = Vector3.one;
         eyeshadow.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, 0));
         SetSortOrder(eyeshadow.transform, order);
@@ -411,9 +411,9 @@ public class MakeupPlayer : Player
         //add close
         eyeshadowClose = GameObject.Instantiate(eyeshadowClosePrefab) as GameObject;
         eyeshadowClose.SetActive(true);
-        mouth = armature.transform.Find("slots/eyelid/eyelid");
-        eyeshadowClose.transform.parent = mouth;
-        eyeshadowClose.transform.localPosition = new Vector3(0f, 0.04f, mouth.transform.localPosition.z - deltaZ);
+        slot = armature.transform.Find("slots/eyelid/eyelid");
+        eyeshadowClose.transform.parent = slot;
+        eyeshadowClose.transform.localPosition = new Vector3(0f, 0.04f, slot.transform.localPosition.z - deltaZ);
         eyeshadowClose.transform.localScale = Vector3.one;
         eyeshadowClose.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, 0));
         SetSortOrder(eyeshadowClose.transform, order);
@@ -423,13 +423,13 @@ public class MakeupPlayer : Player
     {
         int order = 3;
 
-        Transform mouth = armature.transform.Find("slots/eyelash_front/eyelash_front");
+        Transform slot = armature.transform.Find("slots/eyelash_front/eyelash_front");
 
         eyelash = GameObject.Instantiate(eyelashPrefab) as GameObject;
         eyelash.SetActive(true);
-        eyelash.transform.parent = mouth;
+        eyelash.transform.parent = slot;
         // Uses twice deltaZ so the lashes stay in front of the eyeline sharing the same slot.
-        eyelash.transform.localPosition = new Vector3(0f, 0.011f, mouth.transform.localPosition.z - 0.0002f);
+        eyelash.transform.localPosition = new Vector3(0f, 0.011f, slot.transform.localPosition.z - 0.0002f);
         eyelash.transform.localScale = Vector3.one;
         eyelash.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, 0));
         SetSortOrder(eyelash.transform, order);
@@ -439,13 +439,13 @@ public class MakeupPlayer : Player
     {
         int order = 3;
 
-        Transform mouth = armature.transform.Find("slots/face_front/face_front");
+        Transform slot = armature.transform.Find("slots/face_front/face_front");
 
 
         brusher = GameObject.Instantiate(brusherPrefab) as GameObject;
         brusher.SetActive(true);
-        brusher.transform.parent = mouth;
-        brusher.transform.localPosition = new Vector3(0, -0.81f, mouth.transform.localPosition.z - deltaZ);
+        brusher.transform.parent = slot;
+        brusher.transform.localPosition = new Vector3(0, -0.81f, slot.transform.localPosition.z - deltaZ);
         brusher.transform.localScale = Vector3.one;
         brusher.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, 0));
         SetSortOrder(brusher.transform, order);
