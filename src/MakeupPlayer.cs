@@ -324,7 +324,7 @@ public class MakeupPlayer : Player
         Transform slot = armature.transform.Find("slots/brow/brow");
 
 
-        browCanvas = GameObject.Instantiate(browCanvasPrefab) as GameObject;
+        browCanvas = GameObject.Instantiate(browCanvasPrefab);
         browCanvas.SetActive(true);
         browCanvas.transform.parent = slot;
         // Offset from the parent's own local z by deltaZ, so the canvas sits just in front of the
@@ -348,7 +348,7 @@ public class MakeupPlayer : Player
         Transform slot = armature.transform.Find("slots/eyelash_front/eyelash_front");
 
 
-        eyeline = GameObject.Instantiate(eyelinePrefab) as GameObject;
+        eyeline = GameObject.Instantiate(eyelinePrefab);
         eyeline.SetActive(true);
         eyeline.transform.parent = slot;
         eyeline.transform.localPosition = new Vector3(-0.011f, -0.031f, slot.transform.localPosition.z - deltaZ);
@@ -385,7 +385,7 @@ public class MakeupPlayer : Player
         // through DynamicAsset URLs.
         if (canDraw)
         {
-            eyeshadowCanvas = GameObject.Instantiate(eyeshadowCanvasPrefab) as GameObject;
+            eyeshadowCanvas = GameObject.Instantiate(eyeshadowCanvasPrefab);
             eyeshadowCanvas.SetActive(true);
             eyeshadowCanvas.transform.parent = slot;
             eyeshadowCanvas.transform.localPosition = new Vector3(0f, 0f, 0);
@@ -395,7 +395,7 @@ public class MakeupPlayer : Player
             eyeshadowCanvas.SetActive(false);
         }
 
-        eyeshadow = GameObject.Instantiate(eyeshadowPrefab) as GameObject;
+        eyeshadow = GameObject.Instantiate(eyeshadowPrefab);
         eyeshadow.SetActive(true);
 
         slot = armature.transform.Find("slots/eyelash_front/eyelash_front");
@@ -409,7 +409,7 @@ public class MakeupPlayer : Player
 
 
         //add close
-        eyeshadowClose = GameObject.Instantiate(eyeshadowClosePrefab) as GameObject;
+        eyeshadowClose = GameObject.Instantiate(eyeshadowClosePrefab);
         eyeshadowClose.SetActive(true);
         slot = armature.transform.Find("slots/eyelid/eyelid");
         eyeshadowClose.transform.parent = slot;
@@ -425,7 +425,7 @@ public class MakeupPlayer : Player
 
         Transform slot = armature.transform.Find("slots/eyelash_front/eyelash_front");
 
-        eyelash = GameObject.Instantiate(eyelashPrefab) as GameObject;
+        eyelash = GameObject.Instantiate(eyelashPrefab);
         eyelash.SetActive(true);
         eyelash.transform.parent = slot;
         // Uses twice deltaZ so the lashes stay in front of the eyeline sharing the same slot.
@@ -442,7 +442,7 @@ public class MakeupPlayer : Player
         Transform slot = armature.transform.Find("slots/face_front/face_front");
 
 
-        brusher = GameObject.Instantiate(brusherPrefab) as GameObject;
+        brusher = GameObject.Instantiate(brusherPrefab);
         brusher.SetActive(true);
         brusher.transform.parent = slot;
         brusher.transform.localPosition = new Vector3(0, -0.81f, slot.transform.localPosition.z - deltaZ);
@@ -455,7 +455,7 @@ public class MakeupPlayer : Player
         int order = 3;
 
         Transform mouth = armature.transform.Find("slots/mouth_up/mouth_up");
-        mouthTop = GameObject.Instantiate(mouthTopPrefab) as GameObject;
+        mouthTop = GameObject.Instantiate(mouthTopPrefab);
         mouthTop.SetActive(true);
         mouthTop.transform.parent = mouth;
         mouthTop.transform.localPosition = new Vector3(0f, 0f, mouth.transform.localPosition.z - deltaZ);
@@ -464,7 +464,7 @@ public class MakeupPlayer : Player
         SetSortOrder(mouthTop.transform, order);
 
         mouth = armature.transform.Find("slots/mouth_down/mouth_down");
-        mouthBottom = GameObject.Instantiate(mouthBottomPrefab) as GameObject;
+        mouthBottom = GameObject.Instantiate(mouthBottomPrefab);
         mouthBottom.SetActive(true);
         mouthBottom.transform.parent = mouth;
         mouthBottom.transform.localPosition = new Vector3(0f, 0f, mouth.transform.localPosition.z - deltaZ);
