@@ -51,7 +51,7 @@ public class MakeupShow : Player
         int order = 3;
 
         Transform transform = armature.transform.Find("slots/eyelash_front/eyelash_front");
-        eyeline = Instantiate(eyelinePrefab) as GameObject;
+        eyeline = Instantiate(eyelinePrefab);
         eyeline.SetActive(true);
         eyeline.transform.parent = transform;
         // Fixed local offset within the eyelash_front slot; z is the parent's local z minus
@@ -70,7 +70,7 @@ public class MakeupShow : Player
         int order = 3;
 
         Transform transform = armature.transform.Find("slots/eyelid/eyelid");
-        eyeshadow = Instantiate(eyeshadowPrefab) as GameObject;
+        eyeshadow = Instantiate(eyeshadowPrefab);
         eyeshadow.SetActive(true);
         // The eyelid lookup above is replaced here, so the open-eye shadow ends up under
         // eyelash_front, not eyelid.
@@ -87,7 +87,7 @@ public class MakeupShow : Player
 
         // A second shadow copy follows the eyelid slot, so the shadow still shows when the eyelid
         // is drawn closed.
-        eyeshadowClose = Instantiate(eyeshadowClosePrefab) as GameObject;
+        eyeshadowClose = Instantiate(eyeshadowClosePrefab);
         eyeshadowClose.SetActive(true);
         transform = armature.transform.Find("slots/eyelid/eyelid");
         eyeshadowClose.transform.parent = transform;
