@@ -50,13 +50,13 @@ public class MakeupShow : Player
     {
         int order = 3;
 
-        Transform transform = armature.transform.Find("slots/eyelash_front/eyelash_front");
+        Transform slot = armature.transform.Find("slots/eyelash_front/eyelash_front");
         eyeline = Instantiate(eyelinePrefab);
         eyeline.SetActive(true);
-        eyeline.transform.parent = transform;
+        eyeline.transform.parent = slot;
         // Fixed local offset within the eyelash_front slot; z is the parent's local z minus
         // deltaZ.
-        eyeline.transform.localPosition = new Vector3(-0.011f, -0.031f, transform.transform.localPosition.z-deltaZ);
+        eyeline.transform.localPosition = new Vector3(-0.011f, -0.031f, slot.transform.localPosition.z-deltaZ);
         eyeline.transform.localScale = Vector3.one;
         eyeline.transform.localRotation = Quaternion.Euler(new Vector3(0,0,0));
 
@@ -69,14 +69,14 @@ public class MakeupShow : Player
     {
         int order = 3;
 
-        Transform transform = armature.transform.Find("slots/eyelid/eyelid");
+        Transform slot = armature.transform.Find("slots/eyelid/eyelid");
         eyeshadow = Instantiate(eyeshadowPrefab);
         eyeshadow.SetActive(true);
         // The eyelid lookup above is replaced here, so the open-eye shadow ends up under
         // eyelash_front, not eyelid.
-        transform = armature.transform.Find("slots/eyelash_front/eyelash_front");
-        eyeshadow.transform.parent = transform;
-        eyeshadow.transform.localPosition = new Vector3(0, 0.04f, transform.transform.localPosition.z-deltaZ);
+        slot = armature.transform.Find("slots/eyelash_front/eyelash_front");
+        eyeshadow.transform.parent = slot;
+        eyeshadow.transform.localPosition = new Vector3(0, 0.04f, slot.transform.localPosition.z-deltaZ);
         eyeshadow.transform.localScale = Vector3.one;
         eyeshadow.transform.localRotation = Quaternion.Euler(new Vector3(0,0,0));
 
@@ -89,9 +89,9 @@ public class MakeupShow : Player
         // is drawn closed.
         eyeshadowClose = Instantiate(eyeshadowClosePrefab);
         eyeshadowClose.SetActive(true);
-        transform = armature.transform.Find("slots/eyelid/eyelid");
-        eyeshadowClose.transform.parent = transform;
-        eyeshadowClose.transform.localPosition = new Vector3(0, 0.04f, transform.transform.localPosition.z-deltaZ);
+        slot = armature.transform.Find("slots/eyelid/eyelid");
+        eyeshadowClose.transform.parent = slot;
+        eyeshadowClose.transform.localPosition = new Vector3(0, 0.04f, slot.transform.localPosition.z-deltaZ);
         eyeshadowClose.transform.localScale = Vector3.one;
         eyeshadowClose.transform.localRotation = Quaternion.Euler(new Vector3(0,0,0));
 
