@@ -164,7 +164,7 @@ public class DressupPlayer : Player
         int sortOrder = 3;
         var body = armature.transform.Find("slots/body_1/body_1");
         //创建所有部位的服装
-        cloth = (GameObject)GameObject.Instantiate(clothPrefab);
+        cloth = GameObject.Instantiate(clothPrefab);
         //父节点设为身体
         cloth.transform.parent = body;
         // These offsets place the piece in the parent slot's local space and are tied to the
@@ -178,7 +178,7 @@ public class DressupPlayer : Player
 
         var forearmL = armature.transform.Find("slots/forearm_l/forearm_l");
         //左前臂服装
-        clothLeftForeArm = (GameObject)GameObject.Instantiate(clothLeftForeArmPrefab);
+        clothLeftForeArm = GameObject.Instantiate(clothLeftForeArmPrefab);
         //由前臂中心位置确定其位置
         clothLeftForeArm.transform.parent = forearmL;
         // Only the left forearm adds the coat body's z (-0.04) to its depth; the other arm pieces
@@ -192,7 +192,7 @@ public class DressupPlayer : Player
 
         var forearmR = armature.transform.Find("slots/forearm_r/forearm_r");
         //右前臂服装
-        clothRightForeArm = (GameObject)GameObject.Instantiate(clothRightForeArmPrefab);
+        clothRightForeArm = GameObject.Instantiate(clothRightForeArmPrefab);
         //由前臂中心位置确定其位置
         clothRightForeArm.transform.parent = forearmR;
         // The z comes from the left forearm slot, not the right, so both forearm pieces share one
@@ -206,7 +206,7 @@ public class DressupPlayer : Player
 
         var armL = armature.transform.Find("slots/arm_l/arm_l");
         //左大臂服装
-        clothLeftArm = (GameObject)GameObject.Instantiate(clothLeftArmPrefab);
+        clothLeftArm = GameObject.Instantiate(clothLeftArmPrefab);
         clothLeftArm.transform.parent = armL;
         clothLeftArm.transform.localPosition = new Vector3(0f, 0f, forearmL.transform.localPosition.z - deltaZ);
         clothLeftArm.transform.localScale = Vector3.one;
@@ -217,7 +217,7 @@ public class DressupPlayer : Player
 
         var armR = armature.transform.Find("slots/arm_r/arm_r");
         //右大臂服装
-        clothRightArm = (GameObject)GameObject.Instantiate(clothRightArmPrefab);
+        clothRightArm = GameObject.Instantiate(clothRightArmPrefab);
         clothRightArm.transform.parent = armR;
         clothRightArm.transform.localPosition = new Vector3(0.02f, 0.09f, forearmL.transform.localPosition.z - deltaZ);
         clothRightArm.transform.localScale = Vector3.one;
@@ -233,7 +233,7 @@ public class DressupPlayer : Player
         int sortOrder = 4;
         //帽子分为face_front，face_half（需要绘制在各种表情上）
         var faceFront = armature.transform.Find("slots/face_front/face_front");
-        hatFront = (GameObject)GameObject.Instantiate(hatFrontPrefab);
+        hatFront = GameObject.Instantiate(hatFrontPrefab);
         hatFront.transform.parent = faceFront;
         hatFront.transform.localPosition = new Vector3(0f, 1.64f, faceFront.transform.localPosition.z - deltaZ);
         hatFront.transform.localScale = Vector3.one;
@@ -243,7 +243,7 @@ public class DressupPlayer : Player
         SetBlank(hatFront);
 
         var faceHalf = armature.transform.Find("slots/face_front/face_half");
-        hatHalf = (GameObject)GameObject.Instantiate(hatHalfPrefab);
+        hatHalf = GameObject.Instantiate(hatHalfPrefab);
         hatHalf.transform.parent = faceHalf;
         hatHalf.transform.localPosition = new Vector3(0f, 1.64f, faceHalf.transform.localPosition.z - deltaZ);
         hatHalf.transform.localScale = Vector3.one;
@@ -258,7 +258,7 @@ public class DressupPlayer : Player
     {
         int sortOrder = 3;
         var forearmL = armature.transform.Find("slots/forearm_l/forearm_l");
-        leftWS = (GameObject)GameObject.Instantiate(leftWSPrefab);
+        leftWS = GameObject.Instantiate(leftWSPrefab);
         leftWS.transform.parent = forearmL;
         // Straps sit half a deltaZ in front of the forearm slot, placing them behind coat pieces
         // that use a full deltaZ.
@@ -270,7 +270,7 @@ public class DressupPlayer : Player
         SetBlank(leftWS);
 
         var forearmR = armature.transform.Find("slots/forearm_r/forearm_r");
-        rightWS = (GameObject)GameObject.Instantiate(rightWSPrefab);
+        rightWS = GameObject.Instantiate(rightWSPrefab);
         rightWS.transform.parent = forearmR;
         rightWS.transform.localPosition = new Vector3(-0.32f, 0.52f, forearmR.transform.localPosition.z - deltaZ / 2);
         rightWS.transform.localScale = Vector3.one;
@@ -286,7 +286,7 @@ public class DressupPlayer : Player
         int sortOrder = 4;
         var faceFront = armature.transform.Find("slots/face_front/face_front");
         //大戒指
-        frontLeftRing = (GameObject)GameObject.Instantiate(frontRingPrefab);
+        frontLeftRing = GameObject.Instantiate(frontRingPrefab);
         frontLeftRing.transform.parent = faceFront;
         frontLeftRing.transform.localPosition = new Vector3(1.18f, -1.12f, faceFront.transform.localPosition.z - deltaZ / 2);
         frontLeftRing.transform.localScale = Vector3.one;
@@ -296,7 +296,7 @@ public class DressupPlayer : Player
         SetBlank(frontLeftRing);
 
         //大戒指
-        frontRightRing = (GameObject)GameObject.Instantiate(frontRingPrefab);
+        frontRightRing = GameObject.Instantiate(frontRingPrefab);
         frontRightRing.transform.parent = faceFront;
         frontRightRing.transform.localPosition = new Vector3(-1.18f, -1.12f, faceFront.transform.localPosition.z - deltaZ / 2);
         frontRightRing.transform.localScale = Vector3.one;
@@ -307,7 +307,7 @@ public class DressupPlayer : Player
 
         var faceHalf = armature.transform.Find("slots/face_front/face_half");
         //小戒指
-        halfLeftRing = (GameObject)GameObject.Instantiate(halfRingPrefab);
+        halfLeftRing = GameObject.Instantiate(halfRingPrefab);
         halfLeftRing.transform.parent = faceHalf;
         halfLeftRing.transform.localPosition = new Vector3(1.15f, -0.98f, faceHalf.transform.localPosition.z - deltaZ / 2);
         halfLeftRing.transform.localScale = Vector3.one;
@@ -317,7 +317,7 @@ public class DressupPlayer : Player
         SetBlank(halfLeftRing);
 
         //小戒指
-        halfRightRing = (GameObject)GameObject.Instantiate(halfRingPrefab);
+        halfRightRing = GameObject.Instantiate(halfRingPrefab);
         halfRightRing.transform.parent = faceHalf;
         halfRightRing.transform.localPosition = new Vector3(-1.023f, -0.89f, faceHalf.transform.localPosition.z - deltaZ / 2);
         halfRightRing.transform.localScale = Vector3.one;
