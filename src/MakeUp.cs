@@ -94,7 +94,7 @@ public class MakeUp : Performance {
   public void OnBtnTakePhoto() {
     capturer.gameObject.SetActive(true);
     UIManager.instance.LockScreen(1f);
-    AudioManager.Instance.PlaySoundEffect(AudioPathManager.Instance.GetSoundPath("button_camera.mp3").ToString());
+    AudioManager.Instance.PlaySoundEffect(AudioPathManager.Instance.GetSoundPath("button_camera.mp3"));
     var tex = capturer.TakePhoto();
     {
       // Destroys the earlier photo's texture before swapping in the new sprite; the preview's
