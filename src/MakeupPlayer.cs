@@ -705,9 +705,8 @@ public class MakeupPlayer : Player
     string GetMakeupPath(string pSortName, int pItemIndex)
     {
         string path = "game/Stage1/";
-        string extension = pSortName + "_" + $"{pItemIndex.ToString("D2")}" + ".png";;
-        string s = path + extension;
-        return s;
+        string extension = pSortName + "_" + $"{pItemIndex.ToString("D2")}" + ".png";
+        return path + extension;
     }
 
     /// <summary>
@@ -716,9 +715,8 @@ public class MakeupPlayer : Player
     string GetMakeupPath(string pSortName, int pItemIndex, string part)
     {
         string path = "game/Stage1/";
-        string extension = pSortName + "_" + part + "_" + $"{pItemIndex.ToString("D2")}" + ".png"; ;
-        string s = path + extension;
-        return s;
+        string extension = pSortName + "_" + part + "_" + $"{pItemIndex.ToString("D2")}" + ".png";
+        return path + extension;
     }
 
     void OnChangeEnd(Transform parentNode)
