@@ -247,7 +247,7 @@ public class Stage : BaseLayer
             Sprite sprite = GetIconSprite(sortName, spriteIndex);
             if (sprite != null)
             {
-                GameObject itemGo = GameObject.Instantiate(scrollItem.gameObject) as GameObject;
+                GameObject itemGo = GameObject.Instantiate(scrollItem.gameObject);
                 Transform itemTrans = itemGo.transform;
                 itemTrans.SetParent(itemsParent);
                 itemTrans.localScale = Vector3.one;
