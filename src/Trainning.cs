@@ -247,7 +247,7 @@ public class Trainning : BaseLayer {
 		// to 4, a 25% chance of a special pair.
 		if (Random.Range (1, 5) == 1) {
 			//show special circle
-			GameObject newBall = (GameObject)Instantiate (prefab2);
+			GameObject newBall = Instantiate (prefab2);
 			newBall.transform.parent = transform;
 			// The x offset of 2 keeps both halves of the pair on screen.
 			newBall.transform.position = GetRandomPostion (new Vector2 (2, 0));
@@ -264,7 +264,7 @@ public class Trainning : BaseLayer {
 
 			balls.Add (newBall);
 		} else {
-			GameObject newBall = (GameObject)Instantiate (prefab1);
+			GameObject newBall = Instantiate (prefab1);
 			newBall.transform.parent = transform;
 			newBall.transform.position = GetRandomPostion (Vector2.zero);
 			newBall.SetActive (true);
