@@ -614,7 +614,7 @@ public class Graffiti :  BaseLayer {
         // reading and cleared afterwards.
         RenderTexture.active = aerosolPainter.renderTexture;
         Texture2D tex = new Texture2D(aerosolPainter.canvasWidth, aerosolPainter.canvasHeight, TextureFormat.RGBA32, false);
-        Rect rect = new Rect(0, 0, (float)aerosolPainter.canvasWidth, (float)aerosolPainter.canvasHeight);
+        Rect rect = new Rect(0, 0, aerosolPainter.canvasWidth, aerosolPainter.canvasHeight);
         // Reads the whole canvas from its bottom-left corner; Apply pushes the pixels into the
         // texture before PNG encoding.
         tex.ReadPixels(rect, 0, 0, false);
