@@ -65,20 +65,20 @@ public class Rehearse : Performance {
             Sprite icon = GetIconSprite(sortName, indexNum);
             if (icon != null)
             {
-                GameObject obj = GameObject.Instantiate(scrollItem.gameObject);
-                Transform tf = obj.transform;
+                GameObject itemGo = GameObject.Instantiate(scrollItem.gameObject);
+                Transform tf = itemGo.transform;
                 tf.SetParent(itemsParent);
                 tf.localScale = Vector3.one;
                 // The item name is its zero-based list position; OnClickItem parses it back, so
                 // renaming items breaks clicks.
-                obj.name = indexScroll.ToString();
-                obj.SetActive(true);
+                itemGo.name = indexScroll.ToString();
+                itemGo.SetActive(true);
                 tf.Find("Background").GetComponentInChildren<Image>().sprite = icon;
 
-                ScrollRectItemClickHandle handle = obj.transform.GetComponent<ScrollRectItemClickHandle>();
+                ScrollRectItemClickHandle handle = itemGo.transform.GetComponent<ScrollRectItemClickHandle>();
                 if (handle == null)
                 {
-                    handle = obj.AddComponent<ScrollRectItemClickHandle>();
+                    handle = itemGo.AddComponent<ScrollRectItemClickHandle>();
                 }
                 Transform popCanvas = GameObject.Find("Canvas/ShopCanvas").transform;
                 handle.popCanvas = popCanvas.transform;
@@ -110,7 +110,7 @@ public class Rehearse : Performance {
 
     bool FullVisible(Transform subRect, Transform rect)
     {
-        bool re = false;
+        bool isVisible = false;
         Vector3[] subCorners = new Vector3[4];
         Vector3[] corners = new Vector3[4];
         subRect.GetComponent<RectTransform>().GetWorldCorners(subCorners);
@@ -120,15 +120,15 @@ public class Rehearse : Performance {
         // visible while sticking out by less than that.
         if (subCorners[0].x > corners[0].x - 5 && subCorners[2].x < corners[2].x + 5)
         {
-            re = true;
+            isVisible = true;
         }
 
-        return re;
+        return isVisible;
     }
 
     bool FullVisibleV(Transform subRect, Transform rect)
 	{
-        bool re = false;
+        bool isVisible = false;
         Vector3[] subCorners = new Vector3[4];
         Vector3[] corners = new Vector3[4];
         subRect.GetComponent<RectTransform>().GetWorldCorners(subCorners);
@@ -136,10 +136,10 @@ public class Rehearse : Performance {
 
         if (subCorners[0].y > corners[0].y - 5 && subCorners[2].y < corners[2].y + 5)
         {
-            re = true;
+            isVisible = true;
         }
 
-        return re;
+        return isVisible;
     }
 
     void ScrollItems()
