@@ -107,24 +107,24 @@ public class MatchPlayer : Performance
 	}
 
 	/// <summary>
-	/// In-place shuffle: slot num swaps with a random slot in [i, len), where i = num + 1. A slot
+	/// In-place shuffle: slot index swaps with a random slot in [i, len), where i = index + 1. A slot
 	/// never swaps with itself, so every element moves (Sattolo-style, one single cycle). Arrays of
 	/// length 0 never stop, because i starts at 1 and only grows.
 	/// </summary>
 	private void GetDisorderBytes(int[] byt)
 	{
 		int i = 1, len = byt.Length;
-		int num = 0;
+		int index = 0;
 		int temp = 0;
 		while (i != len)
 		{
 			int Pos = UnityEngine.Random.Range(i++, len);
 
-			temp = byt[num];
-			byt[num] = byt[Pos];
+			temp = byt[index];
+			byt[index] = byt[Pos];
 			byt[Pos] = temp;
 
-			num++;
+			index++;
 		}
 	}
 
