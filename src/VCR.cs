@@ -90,10 +90,8 @@ public partial class VCR : MonoBehaviour {
 
         var VideoRect = new Rect(0, 0, Screen.width, Screen.height);
         GameData.instance.frameSize = new Size(VideoRect.width, VideoRect.height);
-        Size _frameSize = GameData.instance.frameSize;
         Size vfs = GameData.instance.videoFrameSize;
         Debug.Log("SeriousPhotoes begin");
-        int second = DateTime.Now.Second;
         RenderTexture videoCameraTarget = new RenderTexture((int)vfs.width, (int)vfs.height, 0);
         Texture2D tex = new Texture2D((int)vfs.width, (int)vfs.height, TextureFormat.RGB24, false);
         vcrCamera.targetTexture = videoCameraTarget;
