@@ -75,7 +75,7 @@ public class ScreenCaptureRect : MonoBehaviour
 
         // This must run between the two loops, so the targets sit on screenShotLayer while
         // the camera renders.
-        Texture2D tex = Test();
+        Texture2D tex = CaptureToOutputs();
 
         for (int i = 0; i < _captureList.Count; i++)
         {
@@ -152,7 +152,7 @@ public class ScreenCaptureRect : MonoBehaviour
             setLayer(go, index);
         }
     }
-    private Texture2D Test()
+    private Texture2D CaptureToOutputs()
     {
         // The region is captureSize times 100 pixels, so the default 0.5 by 0.5 gives 50 by 50. It
         // is centred on this object's screen position and shifted by captureOffset in pixels.
